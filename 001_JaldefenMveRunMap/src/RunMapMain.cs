@@ -44,7 +44,7 @@ namespace Jaldefen.Mve.RunMap
                         // in turn lets the final Join return.
                         Globals.FormsHost.CloseWithLastForm = true;
 
-                        Application.Run((Form)Globals.FormsHost);
+                        Application.Run(new RMApplicationContext((Form)Globals.FormsHost));
                     }
                 );
 
@@ -95,13 +95,6 @@ namespace Jaldefen.Mve.RunMap
                             r.Execute(mm.NRuns);
                         }
 
-                        // quit after map has ended, only if there are no 
-                        // forms (gui) opened.
-                        if (Globals.FormsHost.ActiveFormsCount == 0)
-                        {
-                            ((Form)Globals.FormsHost).Close();
-                        }
-
                         Console.WriteLine(
                             "-------------------------------------------------------------------------------");
                     }
@@ -120,6 +113,13 @@ namespace Jaldefen.Mve.RunMap
                     // save runtime params to configuration:
                     configuration.SetAppSettingsEntry("ShowRunningTime",
                                                       r.DisplayModuleRunningTime);
+
+                    // quit after map has ended, only if there are no 
+                    // forms (gui) opened.
+                    if (Globals.FormsHost.ActiveFormsCount == 0)
+                    {
+                        ((Form)Globals.FormsHost).Close();
+                    }
 
                     Console.WriteLine("Waiting for forms...");
                     // Blocks until all simulator windows are closed, keeping the process alive
