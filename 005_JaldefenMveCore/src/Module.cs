@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+// mmdoc documents the ports of modules.
+[assembly: InternalsVisibleTo("Jaldefen.Mve.MMDocCore")]
 
 namespace Jaldefen.Mve.Core
 {
@@ -122,6 +126,9 @@ namespace Jaldefen.Mve.Core
             hasRun = true;
         }
 
+        /// <summary>
+        /// Names the module: its id in its map and its type.
+        /// </summary>
         public override string ToString()
         {
             return "module '" + Name + "' (" + GetType().FullName + ")";
