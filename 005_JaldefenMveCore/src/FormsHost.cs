@@ -12,7 +12,10 @@ namespace Jaldefen.Mve.Core
 
         public FormsHost()
         {
+            // Shown by the message loop, but never seen.
             ShowInTaskbar = false;
+            Opacity = 0;
+            WindowState = FormWindowState.Minimized;
             // Close from another thread ends the message loop only once the handle exists.
             CreateHandle();
             Application.Idle += CloseAfterLastForm;
@@ -38,11 +41,6 @@ namespace Jaldefen.Mve.Core
                 }
                 return count;
             }
-        }
-
-        protected override void SetVisibleCore(bool value)
-        {
-            base.SetVisibleCore(false);
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)

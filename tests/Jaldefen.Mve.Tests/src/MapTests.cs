@@ -16,6 +16,7 @@ namespace Jaldefen.Mve.Tests
     /// program line NRuns times, export the experiment log. The log is shared, so these tests
     /// run one after another.
     /// </summary>
+    [Collection("configuration file")]
     public class MapTests : IDisposable
     {
         private const string Int = "<data type=\"Jaldefen.Mve.Numerics.Integer\" library=\"Jaldefen.Mve.Numerics\">{0}</data>";
