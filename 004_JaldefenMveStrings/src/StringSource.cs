@@ -17,7 +17,7 @@ namespace Jaldefen.Mve.Strings
         private MveString output;
 
         /// <summary>
-        /// String value that will appear as output. Should not contain the ]]> sequence as it cannot be exported to XML.
+        /// String value that will appear as output. Should not contain the ]]&gt; sequence as it cannot be exported to XML.
         /// </summary>
         [Description("String value that will appear as output. Should not contain the ]]> sequence as it cannot be exported to XML.")]
         public string Value
