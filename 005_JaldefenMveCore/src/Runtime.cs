@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 
 namespace Jaldefen.Mve.Core
@@ -44,11 +45,11 @@ namespace Jaldefen.Mve.Core
                     }
                     if (DisplayModuleRunningTime)
                         Console.WriteLine("  " + module + ": " + watch.Elapsed.TotalMilliseconds.ToString("0.000") + " ms");
-                    foreach (string port in module.OutputsSet.Keys)
+                    foreach (KeyValuePair<string, bool> port in module.OutputsSet)
                     {
-                        IDataObject data = module.Outputs[port];
-                        if (!module.OutputsSet[port])
-                            log.AddOutput(module.Name, port, data == null ? null : data.DeepCopy());
+                        IDataObject data = module.Outputs[port.Key];
+                        if (!port.Value)
+                            log.AddOutput(module.Name, port.Key, data == null ? null : data.DeepCopy());
                     }
                 }
             }

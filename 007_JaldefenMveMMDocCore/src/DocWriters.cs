@@ -225,7 +225,7 @@ namespace Jaldefen.Mve.MMDocCore
 
         // The HTML Help project, compiled by the program that the setting html-help-compiler
         // of mmdoc.exe.config names (hhc.exe when unset).
-        private void WriteChm()
+        private void WriteChm(string file)
         {
             string folder = Path.Combine(Path.GetTempPath(), "mmdoc-" + Guid.NewGuid());
             string compiler = new CompilerConfig().GetAppSettingsEntry("html-help-compiler") ?? "hhc.exe";
@@ -254,7 +254,7 @@ namespace Jaldefen.Mve.MMDocCore
                 string chm = Path.Combine(folder, options.OutputName + ".chm");
                 if (!File.Exists(chm))
                     throw new ArgumentException("The HTML Help compiler '" + compiler + "' made no " + options.OutputName + ".chm");
-                File.Copy(chm, OutputPath(".chm"), true);
+                File.Copy(chm, file, true);
             }
             finally
             {

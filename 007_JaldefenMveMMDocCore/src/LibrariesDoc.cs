@@ -47,39 +47,40 @@ namespace Jaldefen.Mve.MMDocCore
             root.SetAttribute("title", options.Title ?? "Documentation of " + string.Join(", ", names));
 
             Directory.CreateDirectory(options.DestinationFolder);
+            string output = Path.Combine(options.DestinationFolder, options.OutputName + Extension(options.DocumentationType));
             switch (options.DocumentationType)
             {
                 case OutTypes.Html:
-                    WritePages(OutputPath(""), false);
+                    WritePages(output, false);
                     break;
                 case OutTypes.Hhc:
-                    WritePages(OutputPath(""), true);
+                    WritePages(output, true);
                     break;
                 case OutTypes.Chm:
-                    WriteChm();
+                    WriteChm(output);
                     break;
                 case OutTypes.Mht:
-                    WriteMht(OutputPath(".mht"));
+                    WriteMht(output);
                     break;
                 case OutTypes.Xml:
                     CopyResources(options.DestinationFolder);
-                    doc.Save(OutputPath(".xml"));
+                    doc.Save(output);
                     break;
                 case OutTypes.SimpleHtml:
                     CopyResources(options.DestinationFolder);
-                    File.WriteAllText(OutputPath(".html"), Page(Title, w => WriteAll(w)), Encoding.UTF8);
+                    File.WriteAllText(output, Page(Title, w => WriteAll(w)), Encoding.UTF8);
                     break;
                 case OutTypes.Rtf:
                     CopyResources(options.DestinationFolder);
-                    File.WriteAllText(OutputPath(".rtf"), Rtf(), Encoding.ASCII);
+                    File.WriteAllText(output, Rtf(), Encoding.ASCII);
                     break;
                 case OutTypes.Word:
                     // RTF content, which word processors open as a document.
                     CopyResources(options.DestinationFolder);
-                    File.WriteAllText(OutputPath(".doc"), Rtf(), Encoding.ASCII);
+                    File.WriteAllText(output, Rtf(), Encoding.ASCII);
                     break;
             }
-            Console.WriteLine("Documentation written: " + OutputPath(Extension(options.DocumentationType)));
+            Console.WriteLine("Documentation written: " + output);
         }
 
         private static string Extension(OutTypes type)
@@ -94,11 +95,6 @@ namespace Jaldefen.Mve.MMDocCore
                 case OutTypes.Word: return ".doc";
                 default: return "";
             }
-        }
-
-        private string OutputPath(string extension)
-        {
-            return Path.Combine(options.DestinationFolder, options.OutputName + extension);
         }
 
         private string Title
