@@ -145,9 +145,9 @@ namespace Jaldefen.Mve.MMDocCore
             {
                 XmlElement t = Element(element, "type", "name", type.Name, "fullname", type.FullName, "kind", Kind(type));
                 Summary(t, comments, "T:" + Id(type));
-                if (typeof(Module).IsAssignableFrom(type))
+                if (t.GetAttribute("kind") == "module")
                     DescribeModule(t, type);
-                if (typeof(IDataObject).IsAssignableFrom(type) && !type.IsInterface)
+                if (t.GetAttribute("kind") == "data object")
                 {
                     DataObjectAttribute info = (DataObjectAttribute)Attribute.GetCustomAttribute(type, typeof(DataObjectAttribute));
                     if (info == null)
