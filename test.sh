@@ -5,7 +5,7 @@ cd "$(dirname "$0")"
 dotnet build Jaldefen.Mve.sln || exit 1
 packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
 runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
-xvfb-run -a mono "$runner" bin/Jaldefen.Mve.Tests.dll -xml bin/test-results.xml
+xvfb-run -a mono "$runner" bin/Jaldefen.Mve.Tests.dll -noshadow -xml bin/test-results.xml
 status=$?
 # One closing line for whoever reads the end of the run: N passed, N failed.
 total=$(grep -o 'total="[0-9]*"' bin/test-results.xml | head -1 | grep -o '[0-9]*')

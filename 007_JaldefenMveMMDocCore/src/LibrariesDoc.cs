@@ -155,12 +155,13 @@ namespace Jaldefen.Mve.MMDocCore
                     else
                         Element(t, "dataobject", "description", info.Description);
                 }
-                // Its own members and those it inherits from outside the framework, such as a
-                // module's from Module.
+                // Its own members and those it inherits from outside the framework (mscorlib and the
+                // global assembly cache), such as a module's from Module.
                 foreach (MemberInfo member in type.GetMembers(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static))
                 {
                     string access = Access(member);
-                    if (access == null || (access == "protected" && !options.IncludeProtected) || member.DeclaringType.Assembly == typeof(object).Assembly)
+                    if (access == null || (access == "protected" && !options.IncludeProtected) || member.DeclaringType.Assembly == typeof(object).Assembly
+                        || member.DeclaringType.Assembly.GlobalAssemblyCache)
                         continue;
                     XmlElement m = Element(t, "member", "kind", member.MemberType.ToString().ToLowerInvariant(), "name", member.Name,
                                            "signature", access + " " + Signature(member) + (member.DeclaringType == type ? "" : " (from " + member.DeclaringType.Name + ")"));

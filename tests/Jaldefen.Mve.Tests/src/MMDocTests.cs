@@ -139,6 +139,18 @@ namespace Jaldefen.Mve.Tests
         }
 
         [Fact]
+        public void MembersInheritedFromTheFrameworkAreLeftOut()
+        {
+            string core = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Jaldefen.Mve.Core");
+            string output = MMDoc("-l", core, "-xml", "-name", Out("core"), "-w").Item2;
+            string xml = File.ReadAllText(Out("core.xml"));
+            Assert.Contains("OnFormClosed", xml);
+            Assert.DoesNotContain("(from Form)", xml);
+            Assert.DoesNotContain("(from Control)", xml);
+            Assert.DoesNotContain(":System.", output);
+        }
+
+        [Fact]
         public void ProtectedMembersAreLeftOutOnRequest()
         {
             MMDoc("-l", Strings, "-xml", "-name", Out("all"));
