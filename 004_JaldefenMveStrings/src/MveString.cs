@@ -57,11 +57,10 @@ namespace Jaldefen.Mve.Strings
 		public void WriteData(XmlTextWriter xmlTextWriter)
 		{
 			// xml data cannot contain CDATA sequence inside a string... we have no way around, it to save data successfully, string cannot contain it
-            if (this.Value.IndexOf("]]>") != -1)
+            if (this.Value != null && this.Value.IndexOf("]]>") != -1)
                 throw new MveException(this, "String that contains ']]>' as a substring cannot be serialized to XML");
 
-            // A null Value fails in the IndexOf check above, so only non-null strings reach this
-            // line.
+            // A null Value is written as an empty CDATA section, so it reads back as "".
             xmlTextWriter.WriteCData(this.Value);	
 		}
 
@@ -108,8 +107,10 @@ namespace Jaldefen.Mve.Strings
 		/// <param name="b">An object instance.</param>
 		public new static bool Equals( object a, object b )
 		{
-			// Two nulls, or any non-MveString, compare as not equal; a == b is false when both are
-			// null.
+			// Two nulls compare as equal; a null or any non-MveString against an MveString as not
+			// equal.
+			if( ( a == null ) && ( b == null ) )
+				return true;
 			if( ( a is MveString ) && ( b is MveString ) )
 			{
 				return ((MveString)a).Value == ((MveString)b).Value;
@@ -133,9 +134,8 @@ namespace Jaldefen.Mve.Strings
 		/// <returns></returns>
 		public override int GetHashCode()
 		{
-			// Throws when Value is null, unlike Equals, which handles null Value through string
-			// comparison.
-			return this.Value.GetHashCode();
+			// A null Value hashes as 0, as Equals handles a null Value through string comparison.
+			return this.Value == null ? 0 : this.Value.GetHashCode();
 		}
 		/// <summary>
 		/// Returns an array of names of libraries the object requires.
@@ -170,7 +170,7 @@ namespace Jaldefen.Mve.Strings
 		/// </summary>
 		public static bool operator ==(MveString a, MveString b)
 		{
-			// Routes through the static Equals, so null operands give false and never throw.
+			// Routes through the static Equals, so two null operands give true and none throws.
 			return Equals(a, b);
 		}
 		/// <summary>

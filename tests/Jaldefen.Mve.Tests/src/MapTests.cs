@@ -145,6 +145,21 @@ namespace Jaldefen.Mve.Tests
         }
 
         [Fact]
+        public void AStringSourceWithoutValueGivesAnEmptyStringThatTheLogKeeps()
+        {
+            Assert.Equal(new[] { "1 s String=", "1 n Filename=7.png" }, Run("<module type=\"StringSource\" id=\"s\"/>" + Composer("", "7")));
+        }
+
+        [Fact]
+        public void NullMveStringReferencesCompareEqual()
+        {
+            MveString none = null;
+            Assert.True(none == null);
+            Assert.False(none != null);
+            Assert.False(new MveString("a") == null);
+        }
+
+        [Fact]
         public void IntegersCompareAndCopyByValue()
         {
             Integer i = new Integer(5);
