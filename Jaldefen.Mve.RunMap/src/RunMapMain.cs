@@ -44,7 +44,7 @@ namespace Jaldefen.Mve.RunMap
                         // in turn lets the final Join return.
                         Globals.FormsHost.CloseWithLastForm = true;
 
-                        Application.Run(new RMApplicationContext((Form)Globals.FormsHost));
+                        Application.Run(new RMApplicationContext(Globals.FormsHost));
                     }
                 );
 
@@ -118,7 +118,7 @@ namespace Jaldefen.Mve.RunMap
                     // forms (gui) opened.
                     if (Globals.FormsHost.ActiveFormsCount == 0)
                     {
-                        ((Form)Globals.FormsHost).Close();
+                        Globals.FormsHost.Close();
                     }
 
                     Console.WriteLine("Waiting for forms...");

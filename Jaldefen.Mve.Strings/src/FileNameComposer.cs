@@ -3,7 +3,6 @@ using System.Reflection;
 using Jaldefen.Mve.Core;
 using Jaldefen.Mve.Numerics;
 using System.ComponentModel;
-using Jaldefen.Mve.Strings;
 
 namespace Jaldefen.Mve.Strings
 {
