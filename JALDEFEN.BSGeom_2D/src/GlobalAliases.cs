@@ -1,8 +1,5 @@
-// The names under which BSDT_2D.cs and Module1.cs know the folder's own structs and the
-// native triangulators.
+// The names under which BSDT_2D.cs and Module1.cs know the folder's own structs.
 global using VERTEX_2Df = JALDEFEN.BSGeom_2D.Vertex_2Df;
 global using VERTEX_2Dd = JALDEFEN.BSGeom_2D.Vertex_2Dd;
 global using BOUNDING_BOXf = JALDEFEN.BSGeom_2D.BoundingBoxf;
 global using BOUNDING_BOXd = JALDEFEN.BSGeom_2D.BoundingBoxd;
-global using ea = DT_Ctor_float;
-global using eb = DT_Ctor_double;

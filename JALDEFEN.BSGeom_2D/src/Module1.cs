@@ -6,8 +6,6 @@ using System.Runtime.InteropServices;
 using System.Security;
 using System.Threading;
 using ATL;
-using a;
-using b;
 
 internal unsafe partial class Module1
 {
@@ -812,7 +810,7 @@ internal unsafe partial class Module1
 		return thiz;
 	}
 
-	internal unsafe static void* DeleteTriangulatorDouble(eb* thiz, uint __flags)
+	internal unsafe static void* DeleteTriangulatorDouble(DT_Ctor_double* thiz, uint __flags)
 	{
 		afz(thiz);
 		if ((__flags & 1) != 0)
@@ -822,7 +820,7 @@ internal unsafe partial class Module1
 		return thiz;
 	}
 
-	internal unsafe static void* DeleteTriangulatorFloat(ea* thiz, uint __flags)
+	internal unsafe static void* DeleteTriangulatorFloat(DT_Ctor_float* thiz, uint __flags)
 	{
 		afy(thiz);
 		if ((__flags & 1) != 0)
@@ -832,7 +830,7 @@ internal unsafe partial class Module1
 		return thiz;
 	}
 
-	internal unsafe static ea* ConstructTriangulatorFloat(ea* thiz)
+	internal unsafe static DT_Ctor_float* ConstructTriangulatorFloat(DT_Ctor_float* thiz)
 	{
 		*(int*)thiz = 0;
 		*(int*)((int)thiz + 4) = 0;
@@ -840,12 +838,12 @@ internal unsafe partial class Module1
 		return thiz;
 	}
 
-	internal unsafe static void DestructTriangulatorFloat(ea* thiz)
+	internal unsafe static void DestructTriangulatorFloat(DT_Ctor_float* thiz)
 	{
 		afy(thiz);
 	}
 
-	internal unsafe static eb* ConstructTriangulatorDouble(eb* thiz)
+	internal unsafe static DT_Ctor_double* ConstructTriangulatorDouble(DT_Ctor_double* thiz)
 	{
 		*(int*)thiz = 0;
 		*(int*)((int)thiz + 4) = 0;
@@ -853,7 +851,7 @@ internal unsafe partial class Module1
 		return thiz;
 	}
 
-	internal unsafe static void DestructTriangulatorDouble(eb* thiz)
+	internal unsafe static void DestructTriangulatorDouble(DT_Ctor_double* thiz)
 	{
 		afz(thiz);
 	}
@@ -1492,7 +1490,7 @@ internal unsafe partial class Module1
 		*(int*)(num * 4 + (int)pSimplex + 12) = (int)pNew;
 	}
 
-	internal unsafe static void ComputeBoundingBoxFloat(ea* thiz, uint nPoints, VERTEX_2Df* pPoints, BOUNDING_BOXf* pMinMaxBox, BOUNDING_BOXf* ssMinMax)
+	internal unsafe static void ComputeBoundingBoxFloat(DT_Ctor_float* thiz, uint nPoints, VERTEX_2Df* pPoints, BOUNDING_BOXf* pMinMaxBox, BOUNDING_BOXf* ssMinMax)
 	{
 		// A given box is copied as is and the points are not scanned.
 		if (pMinMaxBox != null)
@@ -1536,7 +1534,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static uint* CreateRandomOrderFloat(ea* thiz, uint nCount)
+	internal unsafe static uint* CreateRandomOrderFloat(DT_Ctor_float* thiz, uint nCount)
 	{
 		uint num;
 		// Caps the byte count at uint.MaxValue when nCount*4 would overflow; 1073741823 is the
@@ -1585,7 +1583,7 @@ internal unsafe partial class Module1
 		return ptr;
 	}
 
-	internal unsafe static void ComputeBoundingBoxDouble(eb* thiz, uint nPoints, VERTEX_2Dd* pPoints, BOUNDING_BOXd* pMinMaxBox, BOUNDING_BOXf* ssMinMax)
+	internal unsafe static void ComputeBoundingBoxDouble(DT_Ctor_double* thiz, uint nPoints, VERTEX_2Dd* pPoints, BOUNDING_BOXd* pMinMaxBox, BOUNDING_BOXf* ssMinMax)
 	{
 		if (pMinMaxBox != null)
 		{
@@ -1628,7 +1626,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static uint* CreateRandomOrderDouble(eb* thiz, uint nCount)
+	internal unsafe static uint* CreateRandomOrderDouble(DT_Ctor_double* thiz, uint nCount)
 	{
 		uint num;
 		if (nCount <= 1073741823u)

@@ -30,10 +30,6 @@ namespace ATL
 	}
 }
 
-namespace a { }
-
-namespace b { }
-
 [StructLayout(LayoutKind.Sequential, Size = 12)]
 internal struct DT_Ctor_float
 {
@@ -243,11 +239,11 @@ internal unsafe partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern void afy(ea* p0);
+	public static extern void afy(DT_Ctor_float* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern void afz(eb* p0);
+	public static extern void afz(DT_Ctor_double* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
