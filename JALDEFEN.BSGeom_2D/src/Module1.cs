@@ -40,7 +40,7 @@ internal unsafe partial class Module1
 	internal static uint __exit_list_size_app_domain;
 
 	[FixedAddressValueType]
-	internal static n moduleRoot;
+	internal static ModuleRoot moduleRoot;
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -505,14 +505,14 @@ internal unsafe partial class Module1
 
 	internal unsafe static void InitializeDefaultDomain(LanguageSupport* ptdNativeDllInit)
 	{
-		SetGcHandleMessage((i*)ptdNativeDllInit, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		SetGcHandleMessage((GcHandleSlot*)ptdNativeDllInit, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
 		adg();
 	}
 
 	[DebuggerStepThrough]
 	internal unsafe static void InitializeUninitializer(LanguageSupport* ptdNativeDllInit)
 	{
-		SetGcHandleMessage((i*)ptdNativeDllInit, "The C++ module failed to load during registration for the unload events.\n");
+		SetGcHandleMessage((GcHandleSlot*)ptdNativeDllInit, "The C++ module failed to load during registration for the unload events.\n");
 		RegisterModuleUninitializer(UninitializeModule);
 	}
 
@@ -589,7 +589,7 @@ internal unsafe partial class Module1
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
-			SetGcHandleMessage((i*)ptdNativeDllInit, "The C++ module failed to load.\n");
+			SetGcHandleMessage((GcHandleSlot*)ptdNativeDllInit, "The C++ module failed to load.\n");
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
@@ -609,7 +609,7 @@ internal unsafe partial class Module1
 			}
 			// The message shown is whatever the current stage last put into the GC handle, so it
 			// names the step that failed.
-			ThrowModuleLoadException(GetGcHandleMessage((i*)ptdNativeDllInit), innerException);
+			ThrowModuleLoadException(GetGcHandleMessage((GcHandleSlot*)ptdNativeDllInit), innerException);
 		}
 		catch
 		{
@@ -617,23 +617,23 @@ internal unsafe partial class Module1
 			{
 				UninitializeAfterLoadFailure(ptdNativeDllInit, null);
 			}
-			ThrowModuleLoadException(GetGcHandleMessage((i*)ptdNativeDllInit), null);
+			ThrowModuleLoadException(GetGcHandleMessage((GcHandleSlot*)ptdNativeDllInit), null);
 		}
 	}
 
 	internal unsafe static LanguageSupport* ConstructLanguageSupport(LanguageSupport* ptdNativeDllInit)
 	{
-		AllocGcHandle((i*)ptdNativeDllInit);
+		AllocGcHandle((GcHandleSlot*)ptdNativeDllInit);
 		return ptdNativeDllInit;
 	}
 
 	internal unsafe static void DestructLanguageSupport(LanguageSupport* ptdNativeDllInit)
 	{
-		FreeGcHandle((i*)ptdNativeDllInit);
+		FreeGcHandle((GcHandleSlot*)ptdNativeDllInit);
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static i* AllocGcHandle(i* ptdGcHandle)
+	internal unsafe static GcHandleSlot* AllocGcHandle(GcHandleSlot* ptdGcHandle)
 	{
 		// Stores the handle in a 32-bit slot, so this layout assumes 32-bit pointers.
 		IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
@@ -642,7 +642,7 @@ internal unsafe partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void FreeGcHandle(i* ptdGcHandle)
+	internal unsafe static void FreeGcHandle(GcHandleSlot* ptdGcHandle)
 	{
 		IntPtr value = new IntPtr(*(int*)ptdGcHandle);
 		GCHandle gCHandle = (GCHandle)value;
@@ -651,7 +651,7 @@ internal unsafe partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static i* SetGcHandleMessage(i* ptdGcHandle, string value)
+	internal unsafe static GcHandleSlot* SetGcHandleMessage(GcHandleSlot* ptdGcHandle, string value)
 	{
 		IntPtr value2 = new IntPtr(*(int*)ptdGcHandle);
 		GCHandle gCHandle = (GCHandle)value2;
@@ -659,7 +659,7 @@ internal unsafe partial class Module1
 		return ptdGcHandle;
 	}
 
-	internal unsafe static string GetGcHandleMessage(i* ptdGcHandle)
+	internal unsafe static string GetGcHandleMessage(GcHandleSlot* ptdGcHandle)
 	{
 		IntPtr value = new IntPtr(*(int*)ptdGcHandle);
 		GCHandle gCHandle = (GCHandle)value;
@@ -714,14 +714,14 @@ internal unsafe partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void ConstructModuleRoot(n* thiz, object value)
+	internal unsafe static void ConstructModuleRoot(ModuleRoot* thiz, object value)
 	{
 		*(int*)thiz = 0;
 		aev(thiz, value);
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static ValueType GetModuleRootValue(n* thiz)
+	internal unsafe static ValueType GetModuleRootValue(ModuleRoot* thiz)
 	{
 		uint num = (uint)(*(int*)thiz);
 		if (num != 0)
@@ -747,14 +747,14 @@ internal unsafe partial class Module1
 		return (delegate*<void*>)functionPointer.ToPointer();
 	}
 
-	internal unsafe static CStringData* GetStringData(dv* thiz)
+	internal unsafe static CStringData* GetStringData(StringDv* thiz)
 	{
 		// A string handle points 16 bytes past its header, right at the characters; the header is
 		// always reached by stepping back 16 bytes.
 		return (CStringData*)(*(int*)thiz - 16);
 	}
 
-	internal unsafe static void AttachStringData(dv* thiz, CStringData* pData)
+	internal unsafe static void AttachStringData(StringDv* thiz, CStringData* pData)
 	{
 		*(int*)thiz = (int)pData + 16;
 	}
@@ -765,7 +765,7 @@ internal unsafe partial class Module1
 	}
 
 	[SpecialName]
-	internal unsafe static ag* AssignStringAg(ag* thiz, ag* strSrc)
+	internal unsafe static StringAg* AssignStringAg(StringAg* thiz, StringAg* strSrc)
 	{
 		CStringData* cStringData = (CStringData*)(*(int*)strSrc - 16);
 		CStringData* value = aff(cStringData);
@@ -774,7 +774,7 @@ internal unsafe partial class Module1
 	}
 
 	[SpecialName]
-	internal unsafe static dv* AssignStringDv(dv* thiz, dv* strSrc)
+	internal unsafe static StringDv* AssignStringDv(StringDv* thiz, StringDv* strSrc)
 	{
 		CStringData* pData = (CStringData*)(*(int*)strSrc - 16);
 		CStringData* cStringData = aff(pData);
@@ -856,12 +856,12 @@ internal unsafe partial class Module1
 		afz(thiz);
 	}
 
-	internal unsafe static void ResetSimplexIterator(eg* thiz)
+	internal unsafe static void ResetSimplexIterator(SimplexList* thiz)
 	{
 		*(int*)((int)thiz + 4) = *(int*)thiz;
 	}
 
-	internal unsafe static int GetSimplexCount(eg* thiz)
+	internal unsafe static int GetSimplexCount(SimplexList* thiz)
 	{
 		// A negative count means not yet counted; the list is walked once through the next link at
 		// offset 28 and the result is cached.
@@ -877,36 +877,36 @@ internal unsafe partial class Module1
 		return *(int*)((int)thiz + 8);
 	}
 
-	internal unsafe static SIMPLEX_2D* GetCurrentSimplex(eg* thiz)
+	internal unsafe static SIMPLEX_2D* GetCurrentSimplex(SimplexList* thiz)
 	{
 		return (SIMPLEX_2D*)(*(int*)((int)thiz + 4));
 	}
 
-	internal unsafe static void ReleaseConstructorEventsEc(ec* thiz)
+	internal unsafe static void ReleaseConstructorEventsEc(ConstructorEventsEc* thiz)
 	{
-		ec* thiz2 = ((thiz == null) ? null : ((ec*)((int)thiz + 4)));
+		ConstructorEventsEc* thiz2 = ((thiz == null) ? null : ((ConstructorEventsEc*)((int)thiz + 4)));
 		ago((CBaseConstructorEvents*)thiz2);
 	}
 
-	internal unsafe static void ReleaseConstructorEventsEd(ed* thiz)
+	internal unsafe static void ReleaseConstructorEventsEd(ConstructorEventsEd* thiz)
 	{
-		ed* thiz2 = ((thiz == null) ? null : ((ed*)((int)thiz + 4)));
+		ConstructorEventsEd* thiz2 = ((thiz == null) ? null : ((ConstructorEventsEd*)((int)thiz + 4)));
 		ago((CBaseConstructorEvents*)thiz2);
 	}
 
-	internal unsafe static void ReleaseConstructorEventsEf(ef* thiz)
+	internal unsafe static void ReleaseConstructorEventsEf(ConstructorEventsEf* thiz)
 	{
-		ef* thiz2 = ((thiz == null) ? null : ((ef*)((int)thiz + 4)));
+		ConstructorEventsEf* thiz2 = ((thiz == null) ? null : ((ConstructorEventsEf*)((int)thiz + 4)));
 		ago((CBaseConstructorEvents*)thiz2);
 	}
 
-	internal unsafe static void ReleaseConstructorEventsEe(ee* thiz)
+	internal unsafe static void ReleaseConstructorEventsEe(ConstructorEventsEe* thiz)
 	{
-		ee* thiz2 = ((thiz == null) ? null : ((ee*)((int)thiz + 4)));
+		ConstructorEventsEe* thiz2 = ((thiz == null) ? null : ((ConstructorEventsEe*)((int)thiz + 4)));
 		ago((CBaseConstructorEvents*)thiz2);
 	}
 
-	internal unsafe static void DestructArrayEt(et* thiz)
+	internal unsafe static void DestructArrayEt(ArrayEt* thiz)
 	{
 		uint num = (uint)(*(int*)thiz);
 		if (num != 0)
@@ -915,7 +915,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static void DestructArrayEu(eu* thiz)
+	internal unsafe static void DestructArrayEu(ArrayEu* thiz)
 	{
 		uint num = (uint)(*(int*)thiz);
 		if (num != 0)
@@ -924,7 +924,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static void DestructArrayEv(ev* thiz)
+	internal unsafe static void DestructArrayEv(ArrayEv* thiz)
 	{
 		uint num = (uint)(*(int*)thiz);
 		if (num != 0)
@@ -933,7 +933,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static void DestructArrayEw(ew* thiz)
+	internal unsafe static void DestructArrayEw(ArrayEw* thiz)
 	{
 		uint num = (uint)(*(int*)thiz);
 		if (num != 0)
@@ -942,28 +942,28 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static __POSITION* GetHeadPosition(ey* thiz)
+	internal unsafe static __POSITION* GetHeadPosition(NodeList* thiz)
 	{
 		return (__POSITION*)(*(int*)thiz);
 	}
 
-	internal unsafe static ez** GetNextNode(ey* thiz, __POSITION** pos)
+	internal unsafe static NodeItem** GetNextNode(NodeList* thiz, __POSITION** pos)
 	{
-		ey.CNode* result = (ey.CNode*)(*(int*)pos);
+		NodeList.CNode* result = (NodeList.CNode*)(*(int*)pos);
 		if (result == null)
 		{
 			afk(-2147467259);
 		}
 		*(int*)pos = *(int*)result;
-		return (ez**)((int)result + 8);
+		return (NodeItem**)((int)result + 8);
 	}
 
-	internal unsafe static void RemoveAllNodes(ey* thiz)
+	internal unsafe static void RemoveAllNodes(NodeList* thiz)
 	{
 		akr(thiz);
 	}
 
-	internal unsafe static eg* CreateSimplexListEh(eh* thiz)
+	internal unsafe static SimplexList* CreateSimplexListEh(TriangulationEh* thiz)
 	{
 		// Returns null when there is no simplex array at offset 216; otherwise the list starts at
 		// the head at 220 with the cached count at 224.
@@ -971,9 +971,9 @@ internal unsafe partial class Module1
 		{
 			return null;
 		}
-		eg* ptr = (eg*)@new(12u);
+		SimplexList* ptr = (SimplexList*)@new(12u);
 		bool flag = false;
-		eg* result;
+		SimplexList* result;
 		try
 		{
 			if (ptr == null)
@@ -1003,7 +1003,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void ClearEh(eh* thiz)
+	internal unsafe static void ClearEh(TriangulationEh* thiz)
 	{
 		uint num = (uint)(*(int*)((int)thiz + 196));
 		if (num != 0)
@@ -1020,7 +1020,7 @@ internal unsafe partial class Module1
 		*(int*)((int)thiz + 216) = 0;
 	}
 
-	internal unsafe static int CountSimplices(eg* thiz)
+	internal unsafe static int CountSimplices(SimplexList* thiz)
 	{
 		int num = 0;
 		for (SIMPLEX_2D* ptr = (SIMPLEX_2D*)(*(int*)thiz); ptr != null; ptr = (SIMPLEX_2D*)(*(int*)((int)ptr + 28)))
@@ -1030,15 +1030,15 @@ internal unsafe partial class Module1
 		return num;
 	}
 
-	internal unsafe static eg* CreateSimplexListEj(ej* thiz)
+	internal unsafe static SimplexList* CreateSimplexListEj(TriangulationEj* thiz)
 	{
 		if (*(int*)((int)thiz + 216) == 0)
 		{
 			return null;
 		}
-		eg* ptr = (eg*)@new(12u);
+		SimplexList* ptr = (SimplexList*)@new(12u);
 		bool flag = false;
-		eg* result;
+		SimplexList* result;
 		try
 		{
 			if (ptr == null)
@@ -1066,7 +1066,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void ClearEj(ej* thiz)
+	internal unsafe static void ClearEj(TriangulationEj* thiz)
 	{
 		uint num = (uint)(*(int*)((int)thiz + 196));
 		if (num != 0)
@@ -1081,15 +1081,15 @@ internal unsafe partial class Module1
 		*(int*)((int)thiz + 216) = 0;
 	}
 
-	internal unsafe static eg* CreateSimplexListEn(en* thiz)
+	internal unsafe static SimplexList* CreateSimplexListEn(TriangulationEn* thiz)
 	{
 		if (*(int*)((int)thiz + 216) == 0)
 		{
 			return null;
 		}
-		eg* ptr = (eg*)@new(12u);
+		SimplexList* ptr = (SimplexList*)@new(12u);
 		bool flag = false;
-		eg* result;
+		SimplexList* result;
 		try
 		{
 			if (ptr == null)
@@ -1117,7 +1117,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void ClearEn(en* thiz)
+	internal unsafe static void ClearEn(TriangulationEn* thiz)
 	{
 		uint num = (uint)(*(int*)((int)thiz + 196));
 		if (num != 0)
@@ -1132,15 +1132,15 @@ internal unsafe partial class Module1
 		*(int*)((int)thiz + 216) = 0;
 	}
 
-	internal unsafe static eg* CreateSimplexListEl(el* thiz)
+	internal unsafe static SimplexList* CreateSimplexListEl(TriangulationEl* thiz)
 	{
 		if (*(int*)((int)thiz + 216) == 0)
 		{
 			return null;
 		}
-		eg* ptr = (eg*)@new(12u);
+		SimplexList* ptr = (SimplexList*)@new(12u);
 		bool flag = false;
-		eg* result;
+		SimplexList* result;
 		try
 		{
 			if (ptr == null)
@@ -1168,7 +1168,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void ClearEl(el* thiz)
+	internal unsafe static void ClearEl(TriangulationEl* thiz)
 	{
 		uint num = (uint)(*(int*)((int)thiz + 196));
 		if (num != 0)
@@ -1183,7 +1183,7 @@ internal unsafe partial class Module1
 		*(int*)((int)thiz + 216) = 0;
 	}
 
-	internal unsafe static void DestructFacetArrayFa(fa* thiz)
+	internal unsafe static void DestructFacetArrayFa(FacetArrayFa* thiz)
 	{
 		uint num = (uint)(*(int*)thiz);
 		if (num != 0)
@@ -1192,7 +1192,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static void DestructFacetArrayFb(fb* thiz)
+	internal unsafe static void DestructFacetArrayFb(FacetArrayFb* thiz)
 	{
 		uint num = (uint)(*(int*)thiz);
 		if (num != 0)
@@ -1201,7 +1201,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static void DestructFacetArrayFc(fc* thiz)
+	internal unsafe static void DestructFacetArrayFc(FacetArrayFc* thiz)
 	{
 		uint num = (uint)(*(int*)thiz);
 		if (num != 0)
@@ -1210,7 +1210,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static void DestructFacetArrayFd(fd* thiz)
+	internal unsafe static void DestructFacetArrayFd(FacetArrayFd* thiz)
 	{
 		uint num = (uint)(*(int*)thiz);
 		if (num != 0)
@@ -1219,7 +1219,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static eg* ConstructSimplexList(eg* thiz, SIMPLEX_2D* pSimplices, int nCount)
+	internal unsafe static SimplexList* ConstructSimplexList(SimplexList* thiz, SIMPLEX_2D* pSimplices, int nCount)
 	{
 		*(int*)thiz = (int)pSimplices;
 		*(int*)((int)thiz + 8) = nCount;
@@ -1227,13 +1227,13 @@ internal unsafe partial class Module1
 		return thiz;
 	}
 
-	internal unsafe static ec.ConstructionPhase* AssignConstructionPhaseEc(ec.ConstructionPhase* thiz, int nValue)
+	internal unsafe static ConstructorEventsEc.ConstructionPhase* AssignConstructionPhaseEc(ConstructorEventsEc.ConstructionPhase* thiz, int nValue)
 	{
 		*(int*)thiz = nValue;
 		return thiz;
 	}
 
-	internal unsafe static void RemoveAllEt(et* thiz)
+	internal unsafe static void RemoveAllEt(ArrayEt* thiz)
 	{
 		uint num = (uint)(*(int*)thiz);
 		if (num != 0)
@@ -1245,13 +1245,13 @@ internal unsafe partial class Module1
 		*(int*)((int)thiz + 8) = 0;
 	}
 
-	internal unsafe static ed.ConstructionPhase* AssignConstructionPhaseEd(ed.ConstructionPhase* thiz, int nValue)
+	internal unsafe static ConstructorEventsEd.ConstructionPhase* AssignConstructionPhaseEd(ConstructorEventsEd.ConstructionPhase* thiz, int nValue)
 	{
 		*(int*)thiz = nValue;
 		return thiz;
 	}
 
-	internal unsafe static void RemoveAllEu(eu* thiz)
+	internal unsafe static void RemoveAllEu(ArrayEu* thiz)
 	{
 		uint num = (uint)(*(int*)thiz);
 		if (num != 0)
@@ -1263,13 +1263,13 @@ internal unsafe partial class Module1
 		*(int*)((int)thiz + 8) = 0;
 	}
 
-	internal unsafe static ef.ConstructionPhase* AssignConstructionPhaseEf(ef.ConstructionPhase* thiz, int nValue)
+	internal unsafe static ConstructorEventsEf.ConstructionPhase* AssignConstructionPhaseEf(ConstructorEventsEf.ConstructionPhase* thiz, int nValue)
 	{
 		*(int*)thiz = nValue;
 		return thiz;
 	}
 
-	internal unsafe static void RemoveAllEv(ev* thiz)
+	internal unsafe static void RemoveAllEv(ArrayEv* thiz)
 	{
 		uint num = (uint)(*(int*)thiz);
 		if (num != 0)
@@ -1281,13 +1281,13 @@ internal unsafe partial class Module1
 		*(int*)((int)thiz + 8) = 0;
 	}
 
-	internal unsafe static ee.ConstructionPhase* AssignConstructionPhaseEe(ee.ConstructionPhase* thiz, int nValue)
+	internal unsafe static ConstructorEventsEe.ConstructionPhase* AssignConstructionPhaseEe(ConstructorEventsEe.ConstructionPhase* thiz, int nValue)
 	{
 		*(int*)thiz = nValue;
 		return thiz;
 	}
 
-	internal unsafe static void RemoveAllEw(ew* thiz)
+	internal unsafe static void RemoveAllEw(ArrayEw* thiz)
 	{
 		uint num = (uint)(*(int*)thiz);
 		if (num != 0)
@@ -1299,73 +1299,73 @@ internal unsafe partial class Module1
 		*(int*)((int)thiz + 8) = 0;
 	}
 
-	internal unsafe static uint GetVertexCountFloat(ek* thiz)
+	internal unsafe static uint GetVertexCountFloat(VertexSetFloat* thiz)
 	{
 		return (uint)(*(int*)((int)thiz + 32));
 	}
 
-	internal unsafe static VERTEX_2Df* GetVertexFloat(ek* thiz, uint nIndex)
+	internal unsafe static VERTEX_2Df* GetVertexFloat(VertexSetFloat* thiz, uint nIndex)
 	{
 		// Vertices are 12 bytes for float and 24 for double, so entry 3 is 36 or 72 bytes past the
 		// array base held at offset 28.
 		return (VERTEX_2Df*)((int)(nIndex * 12) + *(int*)((int)thiz + 28));
 	}
 
-	internal unsafe static ec.PointLocation* AssignPointLocationEc(ec.PointLocation* thiz, int nValue)
+	internal unsafe static ConstructorEventsEc.PointLocation* AssignPointLocationEc(ConstructorEventsEc.PointLocation* thiz, int nValue)
 	{
 		*(int*)thiz = nValue;
 		return thiz;
 	}
 
-	internal unsafe static int* GetPointLocationEc(ec.PointLocation* thiz)
+	internal unsafe static int* GetPointLocationEc(ConstructorEventsEc.PointLocation* thiz)
 	{
 		return (int*)thiz;
 	}
 
-	internal unsafe static uint GetVertexCountDouble(eo* thiz)
+	internal unsafe static uint GetVertexCountDouble(VertexSetDouble* thiz)
 	{
 		return (uint)(*(int*)((int)thiz + 32));
 	}
 
-	internal unsafe static VERTEX_2Dd* GetVertexDouble(eo* thiz, uint nIndex)
+	internal unsafe static VERTEX_2Dd* GetVertexDouble(VertexSetDouble* thiz, uint nIndex)
 	{
 		return (VERTEX_2Dd*)((int)(nIndex * 24) + *(int*)((int)thiz + 28));
 	}
 
-	internal unsafe static ed.PointLocation* AssignPointLocationEd(ed.PointLocation* thiz, int nValue)
+	internal unsafe static ConstructorEventsEd.PointLocation* AssignPointLocationEd(ConstructorEventsEd.PointLocation* thiz, int nValue)
 	{
 		*(int*)thiz = nValue;
 		return thiz;
 	}
 
-	internal unsafe static int* GetPointLocationEd(ed.PointLocation* thiz)
+	internal unsafe static int* GetPointLocationEd(ConstructorEventsEd.PointLocation* thiz)
 	{
 		return (int*)thiz;
 	}
 
-	internal unsafe static ee.PointLocation* AssignPointLocationEe(ee.PointLocation* thiz, int nValue)
+	internal unsafe static ConstructorEventsEe.PointLocation* AssignPointLocationEe(ConstructorEventsEe.PointLocation* thiz, int nValue)
 	{
 		*(int*)thiz = nValue;
 		return thiz;
 	}
 
-	internal unsafe static int* GetPointLocationEe(ee.PointLocation* thiz)
+	internal unsafe static int* GetPointLocationEe(ConstructorEventsEe.PointLocation* thiz)
 	{
 		return (int*)thiz;
 	}
 
-	internal unsafe static ef.PointLocation* AssignPointLocationEf(ef.PointLocation* thiz, int nValue)
+	internal unsafe static ConstructorEventsEf.PointLocation* AssignPointLocationEf(ConstructorEventsEf.PointLocation* thiz, int nValue)
 	{
 		*(int*)thiz = nValue;
 		return thiz;
 	}
 
-	internal unsafe static int* GetPointLocationEf(ef.PointLocation* thiz)
+	internal unsafe static int* GetPointLocationEf(ConstructorEventsEf.PointLocation* thiz)
 	{
 		return (int*)thiz;
 	}
 
-	internal unsafe static et* ConstructArrayEt(et* thiz)
+	internal unsafe static ArrayEt* ConstructArrayEt(ArrayEt* thiz)
 	{
 		*(int*)thiz = 0;
 		*(int*)((int)thiz + 4) = 0;
@@ -1374,7 +1374,7 @@ internal unsafe partial class Module1
 		return thiz;
 	}
 
-	internal unsafe static eu* ConstructArrayEu(eu* thiz)
+	internal unsafe static ArrayEu* ConstructArrayEu(ArrayEu* thiz)
 	{
 		*(int*)thiz = 0;
 		*(int*)((int)thiz + 4) = 0;
@@ -1383,7 +1383,7 @@ internal unsafe partial class Module1
 		return thiz;
 	}
 
-	internal unsafe static ev* ConstructArrayEv(ev* thiz)
+	internal unsafe static ArrayEv* ConstructArrayEv(ArrayEv* thiz)
 	{
 		*(int*)thiz = 0;
 		*(int*)((int)thiz + 4) = 0;
@@ -1392,7 +1392,7 @@ internal unsafe partial class Module1
 		return thiz;
 	}
 
-	internal unsafe static ew* ConstructArrayEw(ew* thiz)
+	internal unsafe static ArrayEw* ConstructArrayEw(ArrayEw* thiz)
 	{
 		*(int*)thiz = 0;
 		*(int*)((int)thiz + 4) = 0;
@@ -1401,25 +1401,25 @@ internal unsafe partial class Module1
 		return thiz;
 	}
 
-	internal unsafe static ec.CConstructionStatus* ConstructStatusEc(ec.CConstructionStatus* thiz)
+	internal unsafe static ConstructorEventsEc.CConstructionStatus* ConstructStatusEc(ConstructorEventsEc.CConstructionStatus* thiz)
 	{
 		*(int*)thiz = 0;
 		return thiz;
 	}
 
-	internal unsafe static ed.CConstructionStatus* ConstructStatusEd(ed.CConstructionStatus* thiz)
+	internal unsafe static ConstructorEventsEd.CConstructionStatus* ConstructStatusEd(ConstructorEventsEd.CConstructionStatus* thiz)
 	{
 		*(int*)thiz = 0;
 		return thiz;
 	}
 
-	internal unsafe static ef.CConstructionStatus* ConstructStatusEf(ef.CConstructionStatus* thiz)
+	internal unsafe static ConstructorEventsEf.CConstructionStatus* ConstructStatusEf(ConstructorEventsEf.CConstructionStatus* thiz)
 	{
 		*(int*)thiz = 0;
 		return thiz;
 	}
 
-	internal unsafe static ee.CConstructionStatus* ConstructStatusEe(ee.CConstructionStatus* thiz)
+	internal unsafe static ConstructorEventsEe.CConstructionStatus* ConstructStatusEe(ConstructorEventsEe.CConstructionStatus* thiz)
 	{
 		*(int*)thiz = 0;
 		return thiz;
@@ -1428,7 +1428,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Same layout as the node list with the block size fixed at 10.
 	/// </summary>
-	internal unsafe static ex* ConstructListEx(ex* thiz)
+	internal unsafe static NodeListEx* ConstructListEx(NodeListEx* thiz)
 	{
 		*(int*)thiz = 0;
 		*(int*)((int)thiz + 4) = 0;
@@ -1439,31 +1439,31 @@ internal unsafe partial class Module1
 		return thiz;
 	}
 
-	internal unsafe static ec.ConstructionPhase* ConstructConstructionPhaseEc(ec.ConstructionPhase* thiz, int nValue)
+	internal unsafe static ConstructorEventsEc.ConstructionPhase* ConstructConstructionPhaseEc(ConstructorEventsEc.ConstructionPhase* thiz, int nValue)
 	{
 		*(int*)thiz = nValue;
 		return thiz;
 	}
 
-	internal unsafe static ed.ConstructionPhase* ConstructConstructionPhaseEd(ed.ConstructionPhase* thiz, int nValue)
+	internal unsafe static ConstructorEventsEd.ConstructionPhase* ConstructConstructionPhaseEd(ConstructorEventsEd.ConstructionPhase* thiz, int nValue)
 	{
 		*(int*)thiz = nValue;
 		return thiz;
 	}
 
-	internal unsafe static ef.ConstructionPhase* ConstructConstructionPhaseEf(ef.ConstructionPhase* thiz, int nValue)
+	internal unsafe static ConstructorEventsEf.ConstructionPhase* ConstructConstructionPhaseEf(ConstructorEventsEf.ConstructionPhase* thiz, int nValue)
 	{
 		*(int*)thiz = nValue;
 		return thiz;
 	}
 
-	internal unsafe static ee.ConstructionPhase* ConstructConstructionPhaseEe(ee.ConstructionPhase* thiz, int nValue)
+	internal unsafe static ConstructorEventsEe.ConstructionPhase* ConstructConstructionPhaseEe(ConstructorEventsEe.ConstructionPhase* thiz, int nValue)
 	{
 		*(int*)thiz = nValue;
 		return thiz;
 	}
 
-	internal unsafe static ey* ConstructNodeList(ey* thiz, uint nBlockSize)
+	internal unsafe static NodeList* ConstructNodeList(NodeList* thiz, uint nBlockSize)
 	{
 		*(int*)thiz = 0;
 		*(int*)((int)thiz + 4) = 0;
@@ -1474,7 +1474,7 @@ internal unsafe partial class Module1
 		return thiz;
 	}
 
-	internal unsafe static void ReplaceNeighborEp(ep* thiz, SIMPLEX_2D* pSimplex, SIMPLEX_2D* pOld, SIMPLEX_2D* pNew)
+	internal unsafe static void ReplaceNeighborEp(FacetCheckerEp* thiz, SIMPLEX_2D* pSimplex, SIMPLEX_2D* pOld, SIMPLEX_2D* pNew)
 	{
 		int num = 0;
 		// Scans the three neighbour slots that start at offset 12 for pOld; when it is not found
@@ -1665,7 +1665,7 @@ internal unsafe partial class Module1
 		return ptr;
 	}
 
-	internal unsafe static void ReplaceNeighborEq(eq* thiz, SIMPLEX_2D* pSimplex, SIMPLEX_2D* pOld, SIMPLEX_2D* pNew)
+	internal unsafe static void ReplaceNeighborEq(FacetCheckerEq* thiz, SIMPLEX_2D* pSimplex, SIMPLEX_2D* pOld, SIMPLEX_2D* pNew)
 	{
 		int num = 0;
 		for (SIMPLEX_2D* ptr = (SIMPLEX_2D*)((int)pSimplex + 12); *(int*)ptr != (int)pOld; ptr = (SIMPLEX_2D*)((int)ptr + 4))
@@ -1679,7 +1679,7 @@ internal unsafe partial class Module1
 		*(int*)(num * 4 + (int)pSimplex + 12) = (int)pNew;
 	}
 
-	internal unsafe static void ReplaceNeighborEs(es* thiz, SIMPLEX_2D* pSimplex, SIMPLEX_2D* pOld, SIMPLEX_2D* pNew)
+	internal unsafe static void ReplaceNeighborEs(FacetCheckerEs* thiz, SIMPLEX_2D* pSimplex, SIMPLEX_2D* pOld, SIMPLEX_2D* pNew)
 	{
 		int num = 0;
 		for (SIMPLEX_2D* ptr = (SIMPLEX_2D*)((int)pSimplex + 12); *(int*)ptr != (int)pOld; ptr = (SIMPLEX_2D*)((int)ptr + 4))
@@ -1693,7 +1693,7 @@ internal unsafe partial class Module1
 		*(int*)(num * 4 + (int)pSimplex + 12) = (int)pNew;
 	}
 
-	internal unsafe static void ReplaceNeighborEr(er* thiz, SIMPLEX_2D* pSimplex, SIMPLEX_2D* pOld, SIMPLEX_2D* pNew)
+	internal unsafe static void ReplaceNeighborEr(FacetCheckerEr* thiz, SIMPLEX_2D* pSimplex, SIMPLEX_2D* pOld, SIMPLEX_2D* pNew)
 	{
 		int num = 0;
 		for (SIMPLEX_2D* ptr = (SIMPLEX_2D*)((int)pSimplex + 12); *(int*)ptr != (int)pOld; ptr = (SIMPLEX_2D*)((int)ptr + 4))
@@ -1707,7 +1707,7 @@ internal unsafe partial class Module1
 		*(int*)(num * 4 + (int)pSimplex + 12) = (int)pNew;
 	}
 
-	internal unsafe static fa* ConstructFacetArrayFa(fa* thiz)
+	internal unsafe static FacetArrayFa* ConstructFacetArrayFa(FacetArrayFa* thiz)
 	{
 		*(int*)thiz = 0;
 		*(int*)((int)thiz + 4) = 0;
@@ -1716,7 +1716,7 @@ internal unsafe partial class Module1
 		return thiz;
 	}
 
-	internal unsafe static void RemoveAllFacetsFa(fa* thiz)
+	internal unsafe static void RemoveAllFacetsFa(FacetArrayFa* thiz)
 	{
 		uint num = (uint)(*(int*)thiz);
 		if (num != 0)
@@ -1728,11 +1728,11 @@ internal unsafe partial class Module1
 		*(int*)((int)thiz + 8) = 0;
 	}
 
-	internal unsafe static void ConstructFacetChecksEp(ep.FACET_CHECK* pElements, uint nElements)
+	internal unsafe static void ConstructFacetChecksEp(FacetCheckerEp.FACET_CHECK* pElements, uint nElements)
 	{
 	}
 
-	internal unsafe static fb* ConstructFacetArrayFb(fb* thiz)
+	internal unsafe static FacetArrayFb* ConstructFacetArrayFb(FacetArrayFb* thiz)
 	{
 		*(int*)thiz = 0;
 		*(int*)((int)thiz + 4) = 0;
@@ -1741,7 +1741,7 @@ internal unsafe partial class Module1
 		return thiz;
 	}
 
-	internal unsafe static void RemoveAllFacetsFb(fb* thiz)
+	internal unsafe static void RemoveAllFacetsFb(FacetArrayFb* thiz)
 	{
 		uint num = (uint)(*(int*)thiz);
 		if (num != 0)
@@ -1753,11 +1753,11 @@ internal unsafe partial class Module1
 		*(int*)((int)thiz + 8) = 0;
 	}
 
-	internal unsafe static void ConstructFacetChecksEq(eq.FACET_CHECK* pElements, uint nElements)
+	internal unsafe static void ConstructFacetChecksEq(FacetCheckerEq.FACET_CHECK* pElements, uint nElements)
 	{
 	}
 
-	internal unsafe static fc* ConstructFacetArrayFc(fc* thiz)
+	internal unsafe static FacetArrayFc* ConstructFacetArrayFc(FacetArrayFc* thiz)
 	{
 		*(int*)thiz = 0;
 		*(int*)((int)thiz + 4) = 0;
@@ -1766,7 +1766,7 @@ internal unsafe partial class Module1
 		return thiz;
 	}
 
-	internal unsafe static void RemoveAllFacetsFc(fc* thiz)
+	internal unsafe static void RemoveAllFacetsFc(FacetArrayFc* thiz)
 	{
 		uint num = (uint)(*(int*)thiz);
 		if (num != 0)
@@ -1778,11 +1778,11 @@ internal unsafe partial class Module1
 		*(int*)((int)thiz + 8) = 0;
 	}
 
-	internal unsafe static void ConstructFacetChecksEr(er.FACET_CHECK* pElements, uint nElements)
+	internal unsafe static void ConstructFacetChecksEr(FacetCheckerEr.FACET_CHECK* pElements, uint nElements)
 	{
 	}
 
-	internal unsafe static fd* ConstructFacetArrayFd(fd* thiz)
+	internal unsafe static FacetArrayFd* ConstructFacetArrayFd(FacetArrayFd* thiz)
 	{
 		*(int*)thiz = 0;
 		*(int*)((int)thiz + 4) = 0;
@@ -1791,7 +1791,7 @@ internal unsafe partial class Module1
 		return thiz;
 	}
 
-	internal unsafe static void RemoveAllFacetsFd(fd* thiz)
+	internal unsafe static void RemoveAllFacetsFd(FacetArrayFd* thiz)
 	{
 		uint num = (uint)(*(int*)thiz);
 		if (num != 0)
@@ -1803,7 +1803,7 @@ internal unsafe partial class Module1
 		*(int*)((int)thiz + 8) = 0;
 	}
 
-	internal unsafe static void ConstructFacetChecksEs(es.FACET_CHECK* pElements, uint nElements)
+	internal unsafe static void ConstructFacetChecksEs(FacetCheckerEs.FACET_CHECK* pElements, uint nElements)
 	{
 	}
 
@@ -1836,13 +1836,13 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IsEmptyEt(et* thiz)
+	internal unsafe static bool IsEmptyEt(ArrayEt* thiz)
 	{
 		return (byte)(*(int*)((int)thiz + 4) == 0 ? 1 : 0) != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IsEmptyEu(eu* thiz)
+	internal unsafe static bool IsEmptyEu(ArrayEu* thiz)
 	{
 		return (byte)(*(int*)((int)thiz + 4) == 0 ? 1 : 0) != 0;
 	}
@@ -1860,42 +1860,42 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IsEmptyEv(ev* thiz)
+	internal unsafe static bool IsEmptyEv(ArrayEv* thiz)
 	{
 		return (byte)(*(int*)((int)thiz + 4) == 0 ? 1 : 0) != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IsEmptyEw(ew* thiz)
+	internal unsafe static bool IsEmptyEw(ArrayEw* thiz)
 	{
 		return (byte)(*(int*)((int)thiz + 4) == 0 ? 1 : 0) != 0;
 	}
 
-	internal unsafe static ec.PointLocation* ConstructPointLocationEc(ec.PointLocation* thiz, int nValue)
+	internal unsafe static ConstructorEventsEc.PointLocation* ConstructPointLocationEc(ConstructorEventsEc.PointLocation* thiz, int nValue)
 	{
 		*(int*)thiz = nValue;
 		return thiz;
 	}
 
-	internal unsafe static ed.PointLocation* ConstructPointLocationEd(ed.PointLocation* thiz, int nValue)
+	internal unsafe static ConstructorEventsEd.PointLocation* ConstructPointLocationEd(ConstructorEventsEd.PointLocation* thiz, int nValue)
 	{
 		*(int*)thiz = nValue;
 		return thiz;
 	}
 
-	internal unsafe static ee.PointLocation* ConstructPointLocationEe(ee.PointLocation* thiz, int nValue)
+	internal unsafe static ConstructorEventsEe.PointLocation* ConstructPointLocationEe(ConstructorEventsEe.PointLocation* thiz, int nValue)
 	{
 		*(int*)thiz = nValue;
 		return thiz;
 	}
 
-	internal unsafe static ef.PointLocation* ConstructPointLocationEf(ef.PointLocation* thiz, int nValue)
+	internal unsafe static ConstructorEventsEf.PointLocation* ConstructPointLocationEf(ConstructorEventsEf.PointLocation* thiz, int nValue)
 	{
 		*(int*)thiz = nValue;
 		return thiz;
 	}
 
-	internal unsafe static void FreeNode(ey* thiz, ey.CNode* pNode)
+	internal unsafe static void FreeNode(NodeList* thiz, NodeList.CNode* pNode)
 	{
 		*(int*)pNode = *(int*)((int)thiz + 16);
 		*(int*)((int)thiz + 16) = (int)pNode;
@@ -1906,7 +1906,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static int GetOppositeEdgeEp(ep* thiz, SIMPLEX_2D* pSimplex, SIMPLEX_2D* pSimplexAdj, int nEdge)
+	internal unsafe static int GetOppositeEdgeEp(FacetCheckerEp* thiz, SIMPLEX_2D* pSimplex, SIMPLEX_2D* pSimplexAdj, int nEdge)
 	{
 		// Tells edges apart by the sum of their two vertex words, so the shared edge is found
 		// whichever way round each triangle stores it; the edge facing vertex k has the other two
@@ -1923,7 +1923,7 @@ internal unsafe partial class Module1
 		return (*(int*)((int)pSimplexAdj + 8) + (int)num2 == (int)num) ? 1 : 0;
 	}
 
-	internal unsafe static int GetOppositeEdgeEq(eq* thiz, SIMPLEX_2D* pSimplex, SIMPLEX_2D* pSimplexAdj, int nEdge)
+	internal unsafe static int GetOppositeEdgeEq(FacetCheckerEq* thiz, SIMPLEX_2D* pSimplex, SIMPLEX_2D* pSimplexAdj, int nEdge)
 	{
 		uint num = (uint)(*(int*)((nEdge + 2) % 3 * 4 + (int)pSimplex) + *(int*)((nEdge + 1) % 3 * 4 + (int)pSimplex));
 		uint num2 = (uint)(*(int*)pSimplexAdj);
@@ -1934,7 +1934,7 @@ internal unsafe partial class Module1
 		return (*(int*)((int)pSimplexAdj + 8) + (int)num2 == (int)num) ? 1 : 0;
 	}
 
-	internal unsafe static int GetOppositeEdgeEs(es* thiz, SIMPLEX_2D* pSimplex, SIMPLEX_2D* pSimplexAdj, int nEdge)
+	internal unsafe static int GetOppositeEdgeEs(FacetCheckerEs* thiz, SIMPLEX_2D* pSimplex, SIMPLEX_2D* pSimplexAdj, int nEdge)
 	{
 		uint num = (uint)(*(int*)((nEdge + 2) % 3 * 4 + (int)pSimplex) + *(int*)((nEdge + 1) % 3 * 4 + (int)pSimplex));
 		uint num2 = (uint)(*(int*)pSimplexAdj);
@@ -1945,7 +1945,7 @@ internal unsafe partial class Module1
 		return (*(int*)((int)pSimplexAdj + 8) + (int)num2 == (int)num) ? 1 : 0;
 	}
 
-	internal unsafe static int GetOppositeEdgeEr(er* thiz, SIMPLEX_2D* pSimplex, SIMPLEX_2D* pSimplexAdj, int nEdge)
+	internal unsafe static int GetOppositeEdgeEr(FacetCheckerEr* thiz, SIMPLEX_2D* pSimplex, SIMPLEX_2D* pSimplexAdj, int nEdge)
 	{
 		uint num = (uint)(*(int*)((nEdge + 2) % 3 * 4 + (int)pSimplex) + *(int*)((nEdge + 1) % 3 * 4 + (int)pSimplex));
 		uint num2 = (uint)(*(int*)pSimplexAdj);
@@ -1956,19 +1956,19 @@ internal unsafe partial class Module1
 		return (*(int*)((int)pSimplexAdj + 8) + (int)num2 == (int)num) ? 1 : 0;
 	}
 
-	internal unsafe static uint GetFacetCountFa(fa* thiz)
+	internal unsafe static uint GetFacetCountFa(FacetArrayFa* thiz)
 	{
 		return (uint)(*(int*)((int)thiz + 4));
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IsFacetArrayEmptyFa(fa* thiz)
+	internal unsafe static bool IsFacetArrayEmptyFa(FacetArrayFa* thiz)
 	{
 		return (byte)(*(int*)((int)thiz + 4) == 0 ? 1 : 0) != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool SetFacetCountFa(fa* thiz, uint nNewSize, int nGrowBy)
+	internal unsafe static bool SetFacetCountFa(FacetArrayFa* thiz, uint nNewSize, int nGrowBy)
 	{
 		if (nGrowBy != -1)
 		{
@@ -1994,7 +1994,7 @@ internal unsafe partial class Module1
 			uint num = (uint)(*(int*)((int)thiz + 4));
 			if (nNewSize > num)
 			{
-				ConstructFacetChecksEp((ep.FACET_CHECK*)((int)(num * 8) + *(int*)thiz), nNewSize - num);
+				ConstructFacetChecksEp((FacetCheckerEp.FACET_CHECK*)((int)(num * 8) + *(int*)thiz), nNewSize - num);
 			}
 			*(int*)((int)thiz + 4) = (int)nNewSize;
 		}
@@ -2005,22 +2005,22 @@ internal unsafe partial class Module1
 				return false;
 			}
 			uint num = (uint)(*(int*)((int)thiz + 4));
-			ConstructFacetChecksEp((ep.FACET_CHECK*)((int)(num * 8) + *(int*)thiz), nNewSize - num);
+			ConstructFacetChecksEp((FacetCheckerEp.FACET_CHECK*)((int)(num * 8) + *(int*)thiz), nNewSize - num);
 			*(int*)((int)thiz + 4) = (int)nNewSize;
 		}
 		return true;
 	}
 
-	internal unsafe static ep.FACET_CHECK* GetFacetFa(fa* thiz, uint iElement)
+	internal unsafe static FacetCheckerEp.FACET_CHECK* GetFacetFa(FacetArrayFa* thiz, uint iElement)
 	{
 		if (iElement >= (uint)(*(int*)((int)thiz + 4)))
 		{
 			afk(-2147024809);
 		}
-		return (ep.FACET_CHECK*)((int)(iElement * 8) + *(int*)thiz);
+		return (FacetCheckerEp.FACET_CHECK*)((int)(iElement * 8) + *(int*)thiz);
 	}
 
-	internal unsafe static void RemoveFacetsFa(fa* thiz, uint iElement, uint nCount)
+	internal unsafe static void RemoveFacetsFa(FacetArrayFa* thiz, uint iElement, uint nCount)
 	{
 		// Rejects a range whose end wraps past uint.MaxValue or runs past the count; then it
 		// shifts the tail down and lowers the count by nCount.
@@ -2034,7 +2034,7 @@ internal unsafe partial class Module1
 				if (num3 > 0)
 				{
 					int num4 = *(int*)thiz;
-					MoveFacetsEp((ep.FACET_CHECK*)((int)(iElement * 8) + num4), (ep.FACET_CHECK*)((int)(num * 8) + num4), num3);
+					MoveFacetsEp((FacetCheckerEp.FACET_CHECK*)((int)(iElement * 8) + num4), (FacetCheckerEp.FACET_CHECK*)((int)(num * 8) + num4), num3);
 				}
 				*(int*)((int)thiz + 4) = *(int*)((int)thiz + 4) - (int)nCount;
 				return;
@@ -2043,19 +2043,19 @@ internal unsafe partial class Module1
 		afk(-2147024809);
 	}
 
-	internal unsafe static uint GetFacetCountFb(fb* thiz)
+	internal unsafe static uint GetFacetCountFb(FacetArrayFb* thiz)
 	{
 		return (uint)(*(int*)((int)thiz + 4));
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IsFacetArrayEmptyFb(fb* thiz)
+	internal unsafe static bool IsFacetArrayEmptyFb(FacetArrayFb* thiz)
 	{
 		return (byte)(*(int*)((int)thiz + 4) == 0 ? 1 : 0) != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool SetFacetCountFb(fb* thiz, uint nNewSize, int nGrowBy)
+	internal unsafe static bool SetFacetCountFb(FacetArrayFb* thiz, uint nNewSize, int nGrowBy)
 	{
 		if (nGrowBy != -1)
 		{
@@ -2077,7 +2077,7 @@ internal unsafe partial class Module1
 			uint num = (uint)(*(int*)((int)thiz + 4));
 			if (nNewSize > num)
 			{
-				ConstructFacetChecksEq((eq.FACET_CHECK*)((int)(num * 8) + *(int*)thiz), nNewSize - num);
+				ConstructFacetChecksEq((FacetCheckerEq.FACET_CHECK*)((int)(num * 8) + *(int*)thiz), nNewSize - num);
 			}
 			*(int*)((int)thiz + 4) = (int)nNewSize;
 		}
@@ -2088,22 +2088,22 @@ internal unsafe partial class Module1
 				return false;
 			}
 			uint num = (uint)(*(int*)((int)thiz + 4));
-			ConstructFacetChecksEq((eq.FACET_CHECK*)((int)(num * 8) + *(int*)thiz), nNewSize - num);
+			ConstructFacetChecksEq((FacetCheckerEq.FACET_CHECK*)((int)(num * 8) + *(int*)thiz), nNewSize - num);
 			*(int*)((int)thiz + 4) = (int)nNewSize;
 		}
 		return true;
 	}
 
-	internal unsafe static eq.FACET_CHECK* GetFacetFb(fb* thiz, uint iElement)
+	internal unsafe static FacetCheckerEq.FACET_CHECK* GetFacetFb(FacetArrayFb* thiz, uint iElement)
 	{
 		if (iElement >= (uint)(*(int*)((int)thiz + 4)))
 		{
 			afk(-2147024809);
 		}
-		return (eq.FACET_CHECK*)((int)(iElement * 8) + *(int*)thiz);
+		return (FacetCheckerEq.FACET_CHECK*)((int)(iElement * 8) + *(int*)thiz);
 	}
 
-	internal unsafe static void RemoveFacetsFb(fb* thiz, uint iElement, uint nCount)
+	internal unsafe static void RemoveFacetsFb(FacetArrayFb* thiz, uint iElement, uint nCount)
 	{
 		uint num = iElement + nCount;
 		if (num >= iElement && num >= nCount)
@@ -2115,7 +2115,7 @@ internal unsafe partial class Module1
 				if (num3 > 0)
 				{
 					int num4 = *(int*)thiz;
-					MoveFacetsEq((eq.FACET_CHECK*)((int)(iElement * 8) + num4), (eq.FACET_CHECK*)((int)(num * 8) + num4), num3);
+					MoveFacetsEq((FacetCheckerEq.FACET_CHECK*)((int)(iElement * 8) + num4), (FacetCheckerEq.FACET_CHECK*)((int)(num * 8) + num4), num3);
 				}
 				*(int*)((int)thiz + 4) = *(int*)((int)thiz + 4) - (int)nCount;
 				return;
@@ -2124,19 +2124,19 @@ internal unsafe partial class Module1
 		afk(-2147024809);
 	}
 
-	internal unsafe static uint GetFacetCountFc(fc* thiz)
+	internal unsafe static uint GetFacetCountFc(FacetArrayFc* thiz)
 	{
 		return (uint)(*(int*)((int)thiz + 4));
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IsFacetArrayEmptyFc(fc* thiz)
+	internal unsafe static bool IsFacetArrayEmptyFc(FacetArrayFc* thiz)
 	{
 		return (byte)(*(int*)((int)thiz + 4) == 0 ? 1 : 0) != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool SetFacetCountFc(fc* thiz, uint nNewSize, int nGrowBy)
+	internal unsafe static bool SetFacetCountFc(FacetArrayFc* thiz, uint nNewSize, int nGrowBy)
 	{
 		if (nGrowBy != -1)
 		{
@@ -2158,7 +2158,7 @@ internal unsafe partial class Module1
 			uint num = (uint)(*(int*)((int)thiz + 4));
 			if (nNewSize > num)
 			{
-				ConstructFacetChecksEr((er.FACET_CHECK*)((int)(num * 8) + *(int*)thiz), nNewSize - num);
+				ConstructFacetChecksEr((FacetCheckerEr.FACET_CHECK*)((int)(num * 8) + *(int*)thiz), nNewSize - num);
 			}
 			*(int*)((int)thiz + 4) = (int)nNewSize;
 		}
@@ -2169,22 +2169,22 @@ internal unsafe partial class Module1
 				return false;
 			}
 			uint num = (uint)(*(int*)((int)thiz + 4));
-			ConstructFacetChecksEr((er.FACET_CHECK*)((int)(num * 8) + *(int*)thiz), nNewSize - num);
+			ConstructFacetChecksEr((FacetCheckerEr.FACET_CHECK*)((int)(num * 8) + *(int*)thiz), nNewSize - num);
 			*(int*)((int)thiz + 4) = (int)nNewSize;
 		}
 		return true;
 	}
 
-	internal unsafe static er.FACET_CHECK* GetFacetFc(fc* thiz, uint iElement)
+	internal unsafe static FacetCheckerEr.FACET_CHECK* GetFacetFc(FacetArrayFc* thiz, uint iElement)
 	{
 		if (iElement >= (uint)(*(int*)((int)thiz + 4)))
 		{
 			afk(-2147024809);
 		}
-		return (er.FACET_CHECK*)((int)(iElement * 8) + *(int*)thiz);
+		return (FacetCheckerEr.FACET_CHECK*)((int)(iElement * 8) + *(int*)thiz);
 	}
 
-	internal unsafe static void RemoveFacetsFc(fc* thiz, uint iElement, uint nCount)
+	internal unsafe static void RemoveFacetsFc(FacetArrayFc* thiz, uint iElement, uint nCount)
 	{
 		uint num = iElement + nCount;
 		if (num >= iElement && num >= nCount)
@@ -2196,7 +2196,7 @@ internal unsafe partial class Module1
 				if (num3 > 0)
 				{
 					int num4 = *(int*)thiz;
-					MoveFacetsEr((er.FACET_CHECK*)((int)(iElement * 8) + num4), (er.FACET_CHECK*)((int)(num * 8) + num4), num3);
+					MoveFacetsEr((FacetCheckerEr.FACET_CHECK*)((int)(iElement * 8) + num4), (FacetCheckerEr.FACET_CHECK*)((int)(num * 8) + num4), num3);
 				}
 				*(int*)((int)thiz + 4) = *(int*)((int)thiz + 4) - (int)nCount;
 				return;
@@ -2205,19 +2205,19 @@ internal unsafe partial class Module1
 		afk(-2147024809);
 	}
 
-	internal unsafe static uint GetFacetCountFd(fd* thiz)
+	internal unsafe static uint GetFacetCountFd(FacetArrayFd* thiz)
 	{
 		return (uint)(*(int*)((int)thiz + 4));
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IsFacetArrayEmptyFd(fd* thiz)
+	internal unsafe static bool IsFacetArrayEmptyFd(FacetArrayFd* thiz)
 	{
 		return (byte)(*(int*)((int)thiz + 4) == 0 ? 1 : 0) != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool SetFacetCountFd(fd* thiz, uint nNewSize, int nGrowBy)
+	internal unsafe static bool SetFacetCountFd(FacetArrayFd* thiz, uint nNewSize, int nGrowBy)
 	{
 		if (nGrowBy != -1)
 		{
@@ -2239,7 +2239,7 @@ internal unsafe partial class Module1
 			uint num = (uint)(*(int*)((int)thiz + 4));
 			if (nNewSize > num)
 			{
-				ConstructFacetChecksEs((es.FACET_CHECK*)((int)(num * 8) + *(int*)thiz), nNewSize - num);
+				ConstructFacetChecksEs((FacetCheckerEs.FACET_CHECK*)((int)(num * 8) + *(int*)thiz), nNewSize - num);
 			}
 			*(int*)((int)thiz + 4) = (int)nNewSize;
 		}
@@ -2250,22 +2250,22 @@ internal unsafe partial class Module1
 				return false;
 			}
 			uint num = (uint)(*(int*)((int)thiz + 4));
-			ConstructFacetChecksEs((es.FACET_CHECK*)((int)(num * 8) + *(int*)thiz), nNewSize - num);
+			ConstructFacetChecksEs((FacetCheckerEs.FACET_CHECK*)((int)(num * 8) + *(int*)thiz), nNewSize - num);
 			*(int*)((int)thiz + 4) = (int)nNewSize;
 		}
 		return true;
 	}
 
-	internal unsafe static es.FACET_CHECK* GetFacetFd(fd* thiz, uint iElement)
+	internal unsafe static FacetCheckerEs.FACET_CHECK* GetFacetFd(FacetArrayFd* thiz, uint iElement)
 	{
 		if (iElement >= (uint)(*(int*)((int)thiz + 4)))
 		{
 			afk(-2147024809);
 		}
-		return (es.FACET_CHECK*)((int)(iElement * 8) + *(int*)thiz);
+		return (FacetCheckerEs.FACET_CHECK*)((int)(iElement * 8) + *(int*)thiz);
 	}
 
-	internal unsafe static void RemoveFacetsFd(fd* thiz, uint iElement, uint nCount)
+	internal unsafe static void RemoveFacetsFd(FacetArrayFd* thiz, uint iElement, uint nCount)
 	{
 		uint num = iElement + nCount;
 		if (num >= iElement && num >= nCount)
@@ -2277,7 +2277,7 @@ internal unsafe partial class Module1
 				if (num3 > 0)
 				{
 					int num4 = *(int*)thiz;
-					MoveFacetsEs((es.FACET_CHECK*)((int)(iElement * 8) + num4), (es.FACET_CHECK*)((int)(num * 8) + num4), num3);
+					MoveFacetsEs((FacetCheckerEs.FACET_CHECK*)((int)(iElement * 8) + num4), (FacetCheckerEs.FACET_CHECK*)((int)(num * 8) + num4), num3);
 				}
 				*(int*)((int)thiz + 4) = *(int*)((int)thiz + 4) - (int)nCount;
 				return;
@@ -2327,7 +2327,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void* DeleteNode(ey.CNode* thiz, uint __flags)
+	internal unsafe static void* DeleteNode(NodeList.CNode* thiz, uint __flags)
 	{
 		if ((__flags & 1) != 0)
 		{
@@ -2355,7 +2355,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void MoveFacetsEp(ep.FACET_CHECK* pDest, ep.FACET_CHECK* pSrc, uint nElements)
+	internal unsafe static void MoveFacetsEp(FacetCheckerEp.FACET_CHECK* pDest, FacetCheckerEp.FACET_CHECK* pSrc, uint nElements)
 	{
 		// The byte count is also passed as the destination size, so memmove_s has nothing extra to
 		// check; the count is nElements*8 in 32-bit math.
@@ -2378,7 +2378,7 @@ internal unsafe partial class Module1
 		afk(-2147467259);
 	}
 
-	internal unsafe static void MoveFacetsEq(eq.FACET_CHECK* pDest, eq.FACET_CHECK* pSrc, uint nElements)
+	internal unsafe static void MoveFacetsEq(FacetCheckerEq.FACET_CHECK* pDest, FacetCheckerEq.FACET_CHECK* pSrc, uint nElements)
 	{
 		uint num = nElements * 8;
 		switch (memmove_s(pDest, num, pSrc, num))
@@ -2416,7 +2416,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void MoveFacetsEr(er.FACET_CHECK* pDest, er.FACET_CHECK* pSrc, uint nElements)
+	internal unsafe static void MoveFacetsEr(FacetCheckerEr.FACET_CHECK* pDest, FacetCheckerEr.FACET_CHECK* pSrc, uint nElements)
 	{
 		uint num = nElements * 8;
 		switch (memmove_s(pDest, num, pSrc, num))
@@ -2435,7 +2435,7 @@ internal unsafe partial class Module1
 		afk(-2147467259);
 	}
 
-	internal unsafe static void MoveFacetsEs(es.FACET_CHECK* pDest, es.FACET_CHECK* pSrc, uint nElements)
+	internal unsafe static void MoveFacetsEs(FacetCheckerEs.FACET_CHECK* pDest, FacetCheckerEs.FACET_CHECK* pSrc, uint nElements)
 	{
 		uint num = nElements * 8;
 		switch (memmove_s(pDest, num, pSrc, num))
@@ -2454,12 +2454,12 @@ internal unsafe partial class Module1
 		afk(-2147467259);
 	}
 
-	internal unsafe static void DestructNode(ey.CNode* thiz)
+	internal unsafe static void DestructNode(NodeList.CNode* thiz)
 	{
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool GrowFacetArrayFa(fa* thiz, uint nNewSize)
+	internal unsafe static bool GrowFacetArrayFa(FacetArrayFa* thiz, uint nNewSize)
 	{
 		uint num = (uint)(*(int*)((int)thiz + 8));
 		if (nNewSize > num)
@@ -2510,12 +2510,12 @@ internal unsafe partial class Module1
 				}
 				// Allocates the new block before the old one is freed, so on failure the array
 				// keeps its old buffer, count and capacity and only false is returned.
-				ep.FACET_CHECK* ptr2 = (ep.FACET_CHECK*)calloc(num8, 8u);
+				FacetCheckerEp.FACET_CHECK* ptr2 = (FacetCheckerEp.FACET_CHECK*)calloc(num8, 8u);
 				if (ptr2 == null)
 				{
 					return false;
 				}
-				MoveFacetsEp(ptr2, (ep.FACET_CHECK*)(*(int*)thiz), (uint)(*(int*)((int)thiz + 4)));
+				MoveFacetsEp(ptr2, (FacetCheckerEp.FACET_CHECK*)(*(int*)thiz), (uint)(*(int*)((int)thiz + 4)));
 				free((void*)(*(int*)thiz));
 				*(int*)thiz = (int)ptr2;
 				*(int*)((int)thiz + 8) = (int)num8;
@@ -2525,7 +2525,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool GrowFacetArrayFb(fb* thiz, uint nNewSize)
+	internal unsafe static bool GrowFacetArrayFb(FacetArrayFb* thiz, uint nNewSize)
 	{
 		uint num = (uint)(*(int*)((int)thiz + 8));
 		if (nNewSize > num)
@@ -2569,12 +2569,12 @@ internal unsafe partial class Module1
 				{
 					num8 = nNewSize;
 				}
-				eq.FACET_CHECK* ptr2 = (eq.FACET_CHECK*)calloc(num8, 8u);
+				FacetCheckerEq.FACET_CHECK* ptr2 = (FacetCheckerEq.FACET_CHECK*)calloc(num8, 8u);
 				if (ptr2 == null)
 				{
 					return false;
 				}
-				MoveFacetsEq(ptr2, (eq.FACET_CHECK*)(*(int*)thiz), (uint)(*(int*)((int)thiz + 4)));
+				MoveFacetsEq(ptr2, (FacetCheckerEq.FACET_CHECK*)(*(int*)thiz), (uint)(*(int*)((int)thiz + 4)));
 				free((void*)(*(int*)thiz));
 				*(int*)thiz = (int)ptr2;
 				*(int*)((int)thiz + 8) = (int)num8;
@@ -2584,7 +2584,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool GrowFacetArrayFc(fc* thiz, uint nNewSize)
+	internal unsafe static bool GrowFacetArrayFc(FacetArrayFc* thiz, uint nNewSize)
 	{
 		uint num = (uint)(*(int*)((int)thiz + 8));
 		if (nNewSize > num)
@@ -2628,12 +2628,12 @@ internal unsafe partial class Module1
 				{
 					num8 = nNewSize;
 				}
-				er.FACET_CHECK* ptr2 = (er.FACET_CHECK*)calloc(num8, 8u);
+				FacetCheckerEr.FACET_CHECK* ptr2 = (FacetCheckerEr.FACET_CHECK*)calloc(num8, 8u);
 				if (ptr2 == null)
 				{
 					return false;
 				}
-				MoveFacetsEr(ptr2, (er.FACET_CHECK*)(*(int*)thiz), (uint)(*(int*)((int)thiz + 4)));
+				MoveFacetsEr(ptr2, (FacetCheckerEr.FACET_CHECK*)(*(int*)thiz), (uint)(*(int*)((int)thiz + 4)));
 				free((void*)(*(int*)thiz));
 				*(int*)thiz = (int)ptr2;
 				*(int*)((int)thiz + 8) = (int)num8;
@@ -2643,7 +2643,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool GrowFacetArrayFd(fd* thiz, uint nNewSize)
+	internal unsafe static bool GrowFacetArrayFd(FacetArrayFd* thiz, uint nNewSize)
 	{
 		uint num = (uint)(*(int*)((int)thiz + 8));
 		if (nNewSize > num)
@@ -2687,12 +2687,12 @@ internal unsafe partial class Module1
 				{
 					num8 = nNewSize;
 				}
-				es.FACET_CHECK* ptr2 = (es.FACET_CHECK*)calloc(num8, 8u);
+				FacetCheckerEs.FACET_CHECK* ptr2 = (FacetCheckerEs.FACET_CHECK*)calloc(num8, 8u);
 				if (ptr2 == null)
 				{
 					return false;
 				}
-				MoveFacetsEs(ptr2, (es.FACET_CHECK*)(*(int*)thiz), (uint)(*(int*)((int)thiz + 4)));
+				MoveFacetsEs(ptr2, (FacetCheckerEs.FACET_CHECK*)(*(int*)thiz), (uint)(*(int*)((int)thiz + 4)));
 				free((void*)(*(int*)thiz));
 				*(int*)thiz = (int)ptr2;
 				*(int*)((int)thiz + 8) = (int)num8;
@@ -2751,7 +2751,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static double Determinant3(ge* thiz)
+	internal unsafe static double Determinant3(Matrix3x3* thiz)
 	{
 		// Expands a 3x3 determinant from nine doubles kept row by row at offsets 0..64 in steps of
 		// 8.
@@ -3155,13 +3155,13 @@ internal unsafe partial class Module1
 		return 0;
 	}
 
-	internal unsafe static _ATL_SAFE_ALLOCA_IMPL.hg* ConstructSafeAllocator(_ATL_SAFE_ALLOCA_IMPL.hg* thiz)
+	internal unsafe static _ATL_SAFE_ALLOCA_IMPL.SafeAllocator* ConstructSafeAllocator(_ATL_SAFE_ALLOCA_IMPL.SafeAllocator* thiz)
 	{
 		*(int*)thiz = 0;
 		return thiz;
 	}
 
-	internal unsafe static void* SafeAllocate(_ATL_SAFE_ALLOCA_IMPL.hg* thiz, uint nRequestedSize)
+	internal unsafe static void* SafeAllocate(_ATL_SAFE_ALLOCA_IMPL.SafeAllocator* thiz, uint nRequestedSize)
 	{
 		uint num = 0u;
 		// Checks that adding the 8-byte node header cannot wrap; the caller gets the memory after
@@ -3174,7 +3174,7 @@ internal unsafe partial class Module1
 		{
 			afk(-2147024809);
 		}
-		_ATL_SAFE_ALLOCA_IMPL.hg.CAtlSafeAllocBufferNode* ptr = (_ATL_SAFE_ALLOCA_IMPL.hg.CAtlSafeAllocBufferNode*)malloc(num);
+		_ATL_SAFE_ALLOCA_IMPL.SafeAllocator.CAtlSafeAllocBufferNode* ptr = (_ATL_SAFE_ALLOCA_IMPL.SafeAllocator.CAtlSafeAllocBufferNode*)malloc(num);
 		if (ptr == null)
 		{
 			return null;
@@ -3184,13 +3184,13 @@ internal unsafe partial class Module1
 		return (void*)((int)ptr + 8);
 	}
 
-	internal unsafe static hj* ConstructTempBuffer(hj* thiz)
+	internal unsafe static TempBuffer* ConstructTempBuffer(TempBuffer* thiz)
 	{
 		*(int*)thiz = 0;
 		return thiz;
 	}
 
-	internal unsafe static void DestructTempBuffer(hj* thiz)
+	internal unsafe static void DestructTempBuffer(TempBuffer* thiz)
 	{
 		// The buffer is on the heap only when its pointer differs from the inline storage at
 		// offset 4.
@@ -3200,7 +3200,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static sbyte* GetTempBuffer(hj* thiz)
+	internal unsafe static sbyte* GetTempBuffer(TempBuffer* thiz)
 	{
 		return (sbyte*)(*(int*)thiz);
 	}
@@ -3208,7 +3208,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// The ulong round trip cannot fail for a uint, so the size check always passes.
 	/// </summary>
-	internal unsafe static sbyte* AllocateTempElements(hj* thiz, uint nElements)
+	internal unsafe static sbyte* AllocateTempElements(TempBuffer* thiz, uint nElements)
 	{
 		uint num = default(uint);
 		ulong num2 = nElements;
@@ -3233,7 +3233,7 @@ internal unsafe partial class Module1
 		return (sbyte*)(*(int*)thiz);
 	}
 
-	internal unsafe static void DestructConvertBuffer(ij* thiz)
+	internal unsafe static void DestructConvertBuffer(ConvertBuffer* thiz)
 	{
 		sbyte* val = (sbyte*)(*(int*)thiz);
 		if ((int)val != (int)thiz + 4)
@@ -3242,12 +3242,12 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static sbyte* GetConvertBuffer(ij* thiz)
+	internal unsafe static sbyte* GetConvertBuffer(ConvertBuffer* thiz)
 	{
 		return (sbyte*)(*(int*)thiz);
 	}
 
-	internal unsafe static sbyte* AllocateTempBytes(hj* thiz, uint nBytes)
+	internal unsafe static sbyte* AllocateTempBytes(TempBuffer* thiz, uint nBytes)
 	{
 		if (nBytes > 128)
 		{
@@ -3260,12 +3260,12 @@ internal unsafe partial class Module1
 		return (sbyte*)(*(int*)thiz);
 	}
 
-	internal unsafe static void FreeTempHeap(hj* thiz)
+	internal unsafe static void FreeTempHeap(TempBuffer* thiz)
 	{
 		free((void*)(*(int*)thiz));
 	}
 
-	internal unsafe static void ConvertWideToMultiByte(ij* thiz, char* psz, uint nConvertCodePage)
+	internal unsafe static void ConvertWideToMultiByte(ConvertBuffer* thiz, char* psz, uint nConvertCodePage)
 	{
 		if (psz == null)
 		{
@@ -3294,12 +3294,12 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static void* GetNodeData(_ATL_SAFE_ALLOCA_IMPL.hg.CAtlSafeAllocBufferNode* thiz)
+	internal unsafe static void* GetNodeData(_ATL_SAFE_ALLOCA_IMPL.SafeAllocator.CAtlSafeAllocBufferNode* thiz)
 	{
 		return (void*)((int)thiz + 8);
 	}
 
-	internal unsafe static void AllocateTempHeap(hj* thiz, uint nBytes)
+	internal unsafe static void AllocateTempHeap(TempBuffer* thiz, uint nBytes)
 	{
 		void* ptr = malloc(nBytes);
 		if (ptr == null)

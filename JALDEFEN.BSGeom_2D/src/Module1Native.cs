@@ -23,7 +23,7 @@ namespace ATL
 	internal struct _ATL_SAFE_ALLOCA_IMPL
 	{
 		[StructLayout(LayoutKind.Sequential, Size = 4)]
-		internal struct hg
+		internal struct SafeAllocator
 		{
 			[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct CAtlSafeAllocBufferNode { }
 		}
@@ -67,28 +67,28 @@ internal struct DT_Ctor_double
 }
 
 // Construction events and status of the four triangulation builders.
-internal struct ec
+internal struct ConstructorEventsEc
 {
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct ConstructionPhase { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct PointLocation { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct CConstructionStatus { }
 }
 
-internal struct ed
+internal struct ConstructorEventsEd
 {
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct ConstructionPhase { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct PointLocation { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct CConstructionStatus { }
 }
 
-internal struct ee
+internal struct ConstructorEventsEe
 {
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct ConstructionPhase { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct PointLocation { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct CConstructionStatus { }
 }
 
-internal struct ef
+internal struct ConstructorEventsEf
 {
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct ConstructionPhase { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct PointLocation { }
@@ -96,57 +96,57 @@ internal struct ef
 }
 
 // Simplex list: head, current and cached count.
-[StructLayout(LayoutKind.Sequential, Size = 12)] internal struct eg { }
+[StructLayout(LayoutKind.Sequential, Size = 12)] internal struct SimplexList { }
 
 // Triangulations: the simplex array at 216, its head at 220 and count at 224.
-[StructLayout(LayoutKind.Sequential, Size = 228)] internal struct eh { }
-[StructLayout(LayoutKind.Sequential, Size = 228)] internal struct ej { }
-[StructLayout(LayoutKind.Sequential, Size = 228)] internal struct el { }
-[StructLayout(LayoutKind.Sequential, Size = 228)] internal struct en { }
+[StructLayout(LayoutKind.Sequential, Size = 228)] internal struct TriangulationEh { }
+[StructLayout(LayoutKind.Sequential, Size = 228)] internal struct TriangulationEj { }
+[StructLayout(LayoutKind.Sequential, Size = 228)] internal struct TriangulationEl { }
+[StructLayout(LayoutKind.Sequential, Size = 228)] internal struct TriangulationEn { }
 
 // Vertex sets: the vertex array at 28 and its count at 32.
-[StructLayout(LayoutKind.Sequential, Size = 36)] internal struct ek { }
-[StructLayout(LayoutKind.Sequential, Size = 36)] internal struct eo { }
+[StructLayout(LayoutKind.Sequential, Size = 36)] internal struct VertexSetFloat { }
+[StructLayout(LayoutKind.Sequential, Size = 36)] internal struct VertexSetDouble { }
 
 // Facet checkers and their facet records.
-internal struct ep { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct FACET_CHECK { } }
-internal struct eq { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct FACET_CHECK { } }
-internal struct er { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct FACET_CHECK { } }
-internal struct es { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct FACET_CHECK { } }
+internal struct FacetCheckerEp { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct FACET_CHECK { } }
+internal struct FacetCheckerEq { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct FACET_CHECK { } }
+internal struct FacetCheckerEr { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct FACET_CHECK { } }
+internal struct FacetCheckerEs { [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct FACET_CHECK { } }
 
 // Arrays: data, count, capacity and grow step.
-[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct et { }
-[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct eu { }
-[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct ev { }
-[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct ew { }
-[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct fa { }
-[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct fb { }
-[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct fc { }
-[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct fd { }
+[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct ArrayEt { }
+[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct ArrayEu { }
+[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct ArrayEv { }
+[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct ArrayEw { }
+[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct FacetArrayFa { }
+[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct FacetArrayFb { }
+[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct FacetArrayFc { }
+[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct FacetArrayFd { }
 
 // Node lists with a block size at 20; a node holds its next link at 0 and its data at 8.
-[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct ex { }
+[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct NodeListEx { }
 
 [StructLayout(LayoutKind.Sequential, Size = 24)]
-internal struct ey
+internal struct NodeList
 {
 	[StructLayout(LayoutKind.Sequential, Size = 12)] internal struct CNode { }
 }
 
-[StructLayout(LayoutKind.Sequential, Size = 1)] internal struct ez { }
+[StructLayout(LayoutKind.Sequential, Size = 1)] internal struct NodeItem { }
 
 // A 3x3 matrix of doubles.
-[StructLayout(LayoutKind.Sequential, Size = 72)] internal struct ge { }
+[StructLayout(LayoutKind.Sequential, Size = 72)] internal struct Matrix3x3 { }
 
 // Temporary and conversion buffers with 128 bytes of inline storage at 4.
-[StructLayout(LayoutKind.Sequential, Size = 132)] internal struct hj { }
-[StructLayout(LayoutKind.Sequential, Size = 132)] internal struct ij { }
+[StructLayout(LayoutKind.Sequential, Size = 132)] internal struct TempBuffer { }
+[StructLayout(LayoutKind.Sequential, Size = 132)] internal struct ConvertBuffer { }
 
 // Strings, GC handles and the module root.
-[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct ag { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct dv { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct i { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct n { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct StringAg { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct StringDv { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct GcHandleSlot { }
+[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct ModuleRoot { }
 [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct LanguageSupport { }
 [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct CStringData { }
 
@@ -227,7 +227,7 @@ internal unsafe partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern void aev(n* p0, object p1);
+	public static extern void aev(ModuleRoot* p0, object p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -251,7 +251,7 @@ internal unsafe partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern void akr(ey* p0);
+	public static extern void akr(NodeList* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
