@@ -527,11 +527,11 @@ internal unsafe partial class Module1
 		qo = false;
 		// _cexit runs only when the native startup flag is set, and the state goes back to
 		// uninitialized so a later load starts over.
-		if (qz)
+		if (nativeStarted)
 		{
 			_cexit();
 			__native_startup_state = __enative_startup_state.__uninitialized;
-			qz = false;
+			nativeStarted = false;
 		}
 		qq = false;
 		return 0;
@@ -548,11 +548,11 @@ internal unsafe partial class Module1
 			return;
 		}
 		// Only the unload that takes the count to zero runs the process-wide teardown.
-		bool finalModuleUnload = Interlocked.Decrement(ref qr) == 0;
+		bool finalModuleUnload = Interlocked.Decrement(ref loadedModuleCount) == 0;
 		_app_exit_callback();
 		if (finalModuleUnload)
 		{
-			adx();
+			UninitializeProcess();
 		}
 	}
 
@@ -562,11 +562,11 @@ internal unsafe partial class Module1
 	{
 		try
 		{
-			bool finalModuleUnload = Interlocked.Decrement(ref qr) == 0;
+			bool finalModuleUnload = Interlocked.Decrement(ref loadedModuleCount) == 0;
 			RunAppExitCallback();
 			if (finalModuleUnload)
 			{
-				adx();
+				UninitializeProcess();
 			}
 		}
 		catch (Exception value)
@@ -596,7 +596,7 @@ internal unsafe partial class Module1
 			}
 			finally
 			{
-				Interlocked.Increment(ref qr);
+				Interlocked.Increment(ref loadedModuleCount);
 				incremented = true;
 			}
 			adu(ptdNativeDllInit);
@@ -675,11 +675,11 @@ internal unsafe partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool EnsureAtExitReady()
 	{
-		if (!aej())
+		if (!IsAtExitReady())
 		{
-			aei();
+			PrepareAtExit();
 		}
-		return aej();
+		return IsAtExitReady();
 	}
 
 	[DebuggerStepThrough]
@@ -691,9 +691,9 @@ internal unsafe partial class Module1
 		{
 			// 128 bytes hold 32 four-byte function pointers, the starting size recorded here.
 			IntPtr intPtr = Marshal.AllocHGlobal(128);
-			rh = (delegate*<void>*)intPtr.ToPointer();
-			rg = rh;
-			rf = 32u;
+			__onexitbegin_m = (delegate*<void>*)intPtr.ToPointer();
+			__onexitend_m = __onexitbegin_m;
+			__exit_list_size = 32u;
 			result = 1;
 		}
 		return result;
@@ -717,7 +717,7 @@ internal unsafe partial class Module1
 	internal unsafe static void ConstructModuleRoot(ModuleRoot* thiz, object value)
 	{
 		*(int*)thiz = 0;
-		aev(thiz, value);
+		SetModuleRootValue(thiz, value);
 	}
 
 	[DebuggerStepThrough]
@@ -768,7 +768,7 @@ internal unsafe partial class Module1
 	internal unsafe static StringAg* AssignStringAg(StringAg* thiz, StringAg* strSrc)
 	{
 		CStringData* cStringData = (CStringData*)(*(int*)strSrc - 16);
-		CStringData* value = aff(cStringData);
+		CStringData* value = CloneStringData(cStringData);
 		*(int*)thiz = (int)value + 16;
 		return thiz;
 	}
@@ -777,7 +777,7 @@ internal unsafe partial class Module1
 	internal unsafe static StringDv* AssignStringDv(StringDv* thiz, StringDv* strSrc)
 	{
 		CStringData* pData = (CStringData*)(*(int*)strSrc - 16);
-		CStringData* cStringData = aff(pData);
+		CStringData* cStringData = CloneStringData(pData);
 		*(int*)thiz = (int)cStringData + 16;
 		return thiz;
 	}
@@ -796,7 +796,7 @@ internal unsafe partial class Module1
 
 	internal static void ThrowOutOfMemory()
 	{
-		afk(-2147024882);
+		ThrowHResult(-2147024882);
 	}
 
 	internal unsafe static void CopyChars(sbyte* pchDest, uint nDestLen, sbyte* pchSrc, int nChars)
@@ -952,7 +952,7 @@ internal unsafe partial class Module1
 		NodeList.CNode* result = (NodeList.CNode*)(*(int*)pos);
 		if (result == null)
 		{
-			afk(-2147467259);
+			ThrowHResult(-2147467259);
 		}
 		*(int*)pos = *(int*)result;
 		return (NodeItem**)((int)result + 8);
@@ -2015,7 +2015,7 @@ internal unsafe partial class Module1
 	{
 		if (iElement >= (uint)(*(int*)((int)thiz + 4)))
 		{
-			afk(-2147024809);
+			ThrowHResult(-2147024809);
 		}
 		return (FacetCheckerEp.FACET_CHECK*)((int)(iElement * 8) + *(int*)thiz);
 	}
@@ -2040,7 +2040,7 @@ internal unsafe partial class Module1
 				return;
 			}
 		}
-		afk(-2147024809);
+		ThrowHResult(-2147024809);
 	}
 
 	internal unsafe static uint GetFacetCountFb(FacetArrayFb* thiz)
@@ -2098,7 +2098,7 @@ internal unsafe partial class Module1
 	{
 		if (iElement >= (uint)(*(int*)((int)thiz + 4)))
 		{
-			afk(-2147024809);
+			ThrowHResult(-2147024809);
 		}
 		return (FacetCheckerEq.FACET_CHECK*)((int)(iElement * 8) + *(int*)thiz);
 	}
@@ -2121,7 +2121,7 @@ internal unsafe partial class Module1
 				return;
 			}
 		}
-		afk(-2147024809);
+		ThrowHResult(-2147024809);
 	}
 
 	internal unsafe static uint GetFacetCountFc(FacetArrayFc* thiz)
@@ -2179,7 +2179,7 @@ internal unsafe partial class Module1
 	{
 		if (iElement >= (uint)(*(int*)((int)thiz + 4)))
 		{
-			afk(-2147024809);
+			ThrowHResult(-2147024809);
 		}
 		return (FacetCheckerEr.FACET_CHECK*)((int)(iElement * 8) + *(int*)thiz);
 	}
@@ -2202,7 +2202,7 @@ internal unsafe partial class Module1
 				return;
 			}
 		}
-		afk(-2147024809);
+		ThrowHResult(-2147024809);
 	}
 
 	internal unsafe static uint GetFacetCountFd(FacetArrayFd* thiz)
@@ -2260,7 +2260,7 @@ internal unsafe partial class Module1
 	{
 		if (iElement >= (uint)(*(int*)((int)thiz + 4)))
 		{
-			afk(-2147024809);
+			ThrowHResult(-2147024809);
 		}
 		return (FacetCheckerEs.FACET_CHECK*)((int)(iElement * 8) + *(int*)thiz);
 	}
@@ -2283,7 +2283,7 @@ internal unsafe partial class Module1
 				return;
 			}
 		}
-		afk(-2147024809);
+		ThrowHResult(-2147024809);
 	}
 
 	internal unsafe static int TurnFloat(VERTEX_2Df* p1, VERTEX_2Df* p2, VERTEX_2Df* p3)
@@ -2338,7 +2338,7 @@ internal unsafe partial class Module1
 
 	internal unsafe static int CircleTestFloat(VERTEX_2Df* v1, VERTEX_2Df* v2, VERTEX_2Df* v3, VERTEX_2Df* v4)
 	{
-		float num = apr(v1, v2, v3, v4);
+		float num = InCircleDeterminantFloat(v1, v2, v3, v4);
 		int result;
 		if (num > 0f)
 		{
@@ -2368,14 +2368,14 @@ internal unsafe partial class Module1
 		case 80:
 			return;
 		case 12:
-			afk(-2147024882);
+			ThrowHResult(-2147024882);
 			return;
 		case 22:
 		case 34:
-			afk(-2147024809);
+			ThrowHResult(-2147024809);
 			return;
 		}
-		afk(-2147467259);
+		ThrowHResult(-2147467259);
 	}
 
 	internal unsafe static void MoveFacetsEq(FacetCheckerEq.FACET_CHECK* pDest, FacetCheckerEq.FACET_CHECK* pSrc, uint nElements)
@@ -2387,19 +2387,19 @@ internal unsafe partial class Module1
 		case 80:
 			return;
 		case 12:
-			afk(-2147024882);
+			ThrowHResult(-2147024882);
 			return;
 		case 22:
 		case 34:
-			afk(-2147024809);
+			ThrowHResult(-2147024809);
 			return;
 		}
-		afk(-2147467259);
+		ThrowHResult(-2147467259);
 	}
 
 	internal unsafe static int CircleTestDouble(VERTEX_2Dd* v1, VERTEX_2Dd* v2, VERTEX_2Dd* v3, VERTEX_2Dd* v4)
 	{
-		float num = aps(v1, v2, v3, v4);
+		float num = InCircleDeterminantDouble(v1, v2, v3, v4);
 		int result;
 		if (num > 0f)
 		{
@@ -2425,14 +2425,14 @@ internal unsafe partial class Module1
 		case 80:
 			return;
 		case 12:
-			afk(-2147024882);
+			ThrowHResult(-2147024882);
 			return;
 		case 22:
 		case 34:
-			afk(-2147024809);
+			ThrowHResult(-2147024809);
 			return;
 		}
-		afk(-2147467259);
+		ThrowHResult(-2147467259);
 	}
 
 	internal unsafe static void MoveFacetsEs(FacetCheckerEs.FACET_CHECK* pDest, FacetCheckerEs.FACET_CHECK* pSrc, uint nElements)
@@ -2444,14 +2444,14 @@ internal unsafe partial class Module1
 		case 80:
 			return;
 		case 12:
-			afk(-2147024882);
+			ThrowHResult(-2147024882);
 			return;
 		case 22:
 		case 34:
-			afk(-2147024809);
+			ThrowHResult(-2147024809);
 			return;
 		}
-		afk(-2147467259);
+		ThrowHResult(-2147467259);
 	}
 
 	internal unsafe static void DestructNode(NodeList.CNode* thiz)
@@ -2710,7 +2710,7 @@ internal unsafe partial class Module1
 
 	internal unsafe static int InCircleFloat(VERTEX_2Df* p1, VERTEX_2Df* p2, VERTEX_2Df* p3, VERTEX_2Df* p4)
 	{
-		float num = apr(p1, p2, p3, p4);
+		float num = InCircleDeterminantFloat(p1, p2, p3, p4);
 		int result;
 		if (num > 0f)
 		{
@@ -2734,7 +2734,7 @@ internal unsafe partial class Module1
 
 	internal unsafe static int InCircleDouble(VERTEX_2Dd* p1, VERTEX_2Dd* p2, VERTEX_2Dd* p3, VERTEX_2Dd* p4)
 	{
-		float num = aps(p1, p2, p3, p4);
+		float num = InCircleDeterminantDouble(p1, p2, p3, p4);
 		int result;
 		if (num > 0f)
 		{
@@ -2766,14 +2766,14 @@ internal unsafe partial class Module1
 		case 80:
 			return;
 		case 12:
-			afk(-2147024882);
+			ThrowHResult(-2147024882);
 			return;
 		case 22:
 		case 34:
-			afk(-2147024809);
+			ThrowHResult(-2147024809);
 			return;
 		}
-		afk(-2147467259);
+		ThrowHResult(-2147467259);
 	}
 
 	internal static int CheckCrtError(int nError)
@@ -2784,14 +2784,14 @@ internal unsafe partial class Module1
 		case 80:
 			return nError;
 		case 12:
-			afk(-2147024882);
+			ThrowHResult(-2147024882);
 			return nError;
 		case 22:
 		case 34:
-			afk(-2147024809);
+			ThrowHResult(-2147024809);
 			return nError;
 		}
-		afk(-2147467259);
+		ThrowHResult(-2147467259);
 		return 0;
 	}
 
@@ -2898,7 +2898,7 @@ internal unsafe partial class Module1
 		{
 			result = lastError;
 		}
-		afk((int)result);
+		ThrowHResult((int)result);
 	}
 
 	internal unsafe static void SafeCopyString(char* _S1, uint _S1max, char* _S2)
@@ -2909,14 +2909,14 @@ internal unsafe partial class Module1
 		case 80:
 			return;
 		case 12:
-			afk(-2147024882);
+			ThrowHResult(-2147024882);
 			return;
 		case 22:
 		case 34:
-			afk(-2147024809);
+			ThrowHResult(-2147024809);
 			return;
 		}
-		afk(-2147467259);
+		ThrowHResult(-2147467259);
 	}
 
 	internal unsafe static int TermCriticalSection(CComCriticalSection* thiz)
@@ -2944,7 +2944,7 @@ internal unsafe partial class Module1
 		// is not an error.
 		if ((*(int*)src != 0) && (result == null))
 		{
-			afk(-2147024882);
+			ThrowHResult(-2147024882);
 		}
 		return thiz;
 	}
@@ -2976,7 +2976,7 @@ internal unsafe partial class Module1
 		{
 			*(short*)thiz = 10;
 			*(int*)((int)thiz + 8) = num;
-			afk(num);
+			ThrowHResult(num);
 		}
 		return thiz;
 	}
@@ -2993,7 +2993,7 @@ internal unsafe partial class Module1
 		{
 			*(short*)thiz = 10;
 			*(int*)((int)thiz + 8) = num;
-			afk(num);
+			ThrowHResult(num);
 		}
 	}
 
@@ -3026,7 +3026,7 @@ internal unsafe partial class Module1
 
 	internal unsafe static void RegisterReleaseFactories()
 	{
-		_atexit_m(&ask);
+		_atexit_m(&ReleaseFactoriesAtExit);
 	}
 
 	[SpecialName]
@@ -3052,25 +3052,25 @@ internal unsafe partial class Module1
 
 	internal unsafe static void SelectThunk(void** ppThunk, void* pfnWin9x, void* pfnNT)
 	{
-		// Bit 0 of xa marks that the version was read; it is cleared again if the read throws, so
-		// the next call tries once more.
-		if ((xa & 1) == 0)
+		// Bit 0 of versionGuard marks that the version was read; it is cleared again if the read
+		// throws, so the next call tries once more.
+		if ((versionGuard & 1) == 0)
 		{
-			xa |= 1u;
+			versionGuard |= 1u;
 			try
 			{
 				// Takes the top bit of GetVersion to pick the entry point, then stores it with an
 				// interlocked exchange.
-				wc = (byte)(GetVersion() >> 31) != 0;
+				isWin9x = (byte)(GetVersion() >> 31) != 0;
 			}
 			catch
 			{
-				xa &= 4294967294u;
+				versionGuard &= 4294967294u;
 				throw;
 			}
 		}
 		void* value;
-		if (wc)
+		if (isWin9x)
 		{
 			value = pfnWin9x;
 		}
@@ -3172,7 +3172,7 @@ internal unsafe partial class Module1
 		}
 		else
 		{
-			afk(-2147024809);
+			ThrowHResult(-2147024809);
 		}
 		_ATL_SAFE_ALLOCA_IMPL.SafeAllocator.CAtlSafeAllocBufferNode* ptr = (_ATL_SAFE_ALLOCA_IMPL.SafeAllocator.CAtlSafeAllocBufferNode*)malloc(num);
 		if (ptr == null)
@@ -3218,7 +3218,7 @@ internal unsafe partial class Module1
 		}
 		else
 		{
-			afk(-2147024809);
+			ThrowHResult(-2147024809);
 		}
 		// Requests of up to 128 bytes use the inline storage; larger ones go to malloc and throw
 		// out-of-memory on failure.
@@ -3304,7 +3304,7 @@ internal unsafe partial class Module1
 		void* ptr = malloc(nBytes);
 		if (ptr == null)
 		{
-			afk(-2147024882);
+			ThrowHResult(-2147024882);
 		}
 		*(int*)thiz = (int)ptr;
 	}
@@ -3328,7 +3328,7 @@ internal unsafe partial class Module1
 		}
 		else
 		{
-			afk(-2147024809);
+			ThrowHResult(-2147024809);
 			result = default(uint);
 		}
 		return result;
@@ -3344,7 +3344,7 @@ internal unsafe partial class Module1
 		}
 		else
 		{
-			afk(-2147024809);
+			ThrowHResult(-2147024809);
 			result = default(uint);
 		}
 		return result;
@@ -3362,15 +3362,15 @@ internal unsafe partial class Module1
 	{
 		if (ppBuff == null)
 		{
-			afk(-2147024809);
+			ThrowHResult(-2147024809);
 		}
 		if (nLength < 0)
 		{
-			afk(-2147024809);
+			ThrowHResult(-2147024809);
 		}
 		if (pszFixedBuffer == null)
 		{
-			afk(-2147024809);
+			ThrowHResult(-2147024809);
 		}
 		uint num = (uint)(*(int*)ppBuff);
 		// Going from the inline buffer to a larger size must calloc rather than realloc, as the
@@ -3392,7 +3392,7 @@ internal unsafe partial class Module1
 			sbyte* value = (sbyte*)_recalloc((void*)num, (uint)nLength, 1u);
 			if (value == null)
 			{
-				afk(-2147024882);
+				ThrowHResult(-2147024882);
 			}
 			*(int*)ppBuff = (int)value;
 		}
@@ -3404,7 +3404,7 @@ internal unsafe partial class Module1
 		// Catches the failed calloc in the first branch, which stores null without its own check.
 		if (*(int*)ppBuff == 0)
 		{
-			afk(-2147024882);
+			ThrowHResult(-2147024882);
 		}
 	}
 }

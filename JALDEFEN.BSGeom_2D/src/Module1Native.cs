@@ -179,13 +179,13 @@ internal unsafe partial class Module1
 	internal static bool qo;
 	internal static bool qp;
 	internal static bool qq;
-	internal static int qr;
-	internal static bool qz;
-	internal static uint rf;
-	internal static delegate*<void>* rg;
-	internal static delegate*<void>* rh;
-	internal static uint xa;
-	internal static bool wc;
+	internal static int loadedModuleCount;
+	internal static bool nativeStarted;
+	internal static uint __exit_list_size;
+	internal static delegate*<void>* __onexitend_m;
+	internal static delegate*<void>* __onexitbegin_m;
+	internal static uint versionGuard;
+	internal static bool isWin9x;
 	internal static uint __native_dllmain_reason = uint.MaxValue;
 	internal static uint __native_vcclrit_reason = uint.MaxValue;
 	internal static __enative_startup_state __native_startup_state;
@@ -210,16 +210,16 @@ internal unsafe partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern void adx();
+	public static extern void UninitializeProcess();
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern void aei();
+	public static extern void PrepareAtExit();
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
-	public static extern bool aej();
+	public static extern bool IsAtExitReady();
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -227,15 +227,15 @@ internal unsafe partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern void aev(ModuleRoot* p0, object p1);
+	public static extern void SetModuleRootValue(ModuleRoot* p0, object p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern CStringData* aff(CStringData* p0);
+	public static extern CStringData* CloneStringData(CStringData* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern void afk(int p0);
+	public static extern void ThrowHResult(int p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -255,15 +255,15 @@ internal unsafe partial class Module1
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern float apr(VERTEX_2Df* p0, VERTEX_2Df* p1, VERTEX_2Df* p2, VERTEX_2Df* p3);
+	public static extern float InCircleDeterminantFloat(VERTEX_2Df* p0, VERTEX_2Df* p1, VERTEX_2Df* p2, VERTEX_2Df* p3);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern float aps(VERTEX_2Dd* p0, VERTEX_2Dd* p1, VERTEX_2Dd* p2, VERTEX_2Dd* p3);
+	public static extern float InCircleDeterminantDouble(VERTEX_2Dd* p0, VERTEX_2Dd* p1, VERTEX_2Dd* p2, VERTEX_2Dd* p3);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern void ask();
+	public static extern void ReleaseFactoriesAtExit();
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
