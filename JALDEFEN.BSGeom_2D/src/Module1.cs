@@ -366,7 +366,7 @@ internal unsafe partial class Module1
 		{
 			reason = 1;
 		}
-		return (byte)reason != 0;
+		return reason != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -393,7 +393,7 @@ internal unsafe partial class Module1
 		{
 			reason = 1;
 		}
-		return (byte)reason != 0;
+		return reason != 0;
 	}
 
 	/// <summary>
@@ -412,7 +412,7 @@ internal unsafe partial class Module1
 		{
 			reason = 1;
 		}
-		if ((byte)reason == 0)
+		if (reason == 0)
 		{
 			return true;
 		}
@@ -425,7 +425,7 @@ internal unsafe partial class Module1
 		{
 			reason2 = 1;
 		}
-		if ((byte)reason2 != 0)
+		if (reason2 != 0)
 		{
 			return true;
 		}
@@ -438,7 +438,7 @@ internal unsafe partial class Module1
 		{
 			result = 1;
 		}
-		return (byte)result != 0;
+		return result != 0;
 	}
 
 	internal unsafe static int DoNothing(void* cookie)
@@ -459,7 +459,7 @@ internal unsafe partial class Module1
 		{
 			result = 0;
 		}
-		return (byte)result != 0;
+		return result != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -786,7 +786,7 @@ internal unsafe partial class Module1
 	internal unsafe static bool IsStringLocked(CStringData* thiz)
 	{
 		// A negative reference count at header offset 12 marks the buffer as locked.
-		return (byte)(*(int*)((int)thiz + 12) < 0 ? 1 : 0) != 0;
+		return *(int*)((int)thiz + 12) < 0;
 	}
 
 	internal unsafe static void AddStringRef(CStringData* thiz)
@@ -1838,13 +1838,13 @@ internal unsafe partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsEmptyEt(ArrayEt* thiz)
 	{
-		return (byte)(*(int*)((int)thiz + 4) == 0 ? 1 : 0) != 0;
+		return *(int*)((int)thiz + 4) == 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsEmptyEu(ArrayEu* thiz)
 	{
-		return (byte)(*(int*)((int)thiz + 4) == 0 ? 1 : 0) != 0;
+		return *(int*)((int)thiz + 4) == 0;
 	}
 
 	internal unsafe static void SetVertexDouble(VERTEX_2Dd* vert, uint nIndex, double x, double y)
@@ -1862,13 +1862,13 @@ internal unsafe partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsEmptyEv(ArrayEv* thiz)
 	{
-		return (byte)(*(int*)((int)thiz + 4) == 0 ? 1 : 0) != 0;
+		return *(int*)((int)thiz + 4) == 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsEmptyEw(ArrayEw* thiz)
 	{
-		return (byte)(*(int*)((int)thiz + 4) == 0 ? 1 : 0) != 0;
+		return *(int*)((int)thiz + 4) == 0;
 	}
 
 	internal unsafe static ConstructorEventsEc.PointLocation* ConstructPointLocationEc(ConstructorEventsEc.PointLocation* thiz, int nValue)
@@ -1964,7 +1964,7 @@ internal unsafe partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsFacetArrayEmptyFa(FacetArrayFa* thiz)
 	{
-		return (byte)(*(int*)((int)thiz + 4) == 0 ? 1 : 0) != 0;
+		return *(int*)((int)thiz + 4) == 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -2051,7 +2051,7 @@ internal unsafe partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsFacetArrayEmptyFb(FacetArrayFb* thiz)
 	{
-		return (byte)(*(int*)((int)thiz + 4) == 0 ? 1 : 0) != 0;
+		return *(int*)((int)thiz + 4) == 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -2132,7 +2132,7 @@ internal unsafe partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsFacetArrayEmptyFc(FacetArrayFc* thiz)
 	{
-		return (byte)(*(int*)((int)thiz + 4) == 0 ? 1 : 0) != 0;
+		return *(int*)((int)thiz + 4) == 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -2213,7 +2213,7 @@ internal unsafe partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsFacetArrayEmptyFd(FacetArrayFd* thiz)
 	{
-		return (byte)(*(int*)((int)thiz + 4) == 0 ? 1 : 0) != 0;
+		return *(int*)((int)thiz + 4) == 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -2962,7 +2962,7 @@ internal unsafe partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsBstrEmpty(CComBSTR* thiz)
 	{
-		return (byte)(*(int*)thiz == 0 ? 1 : 0) != 0;
+		return *(int*)thiz == 0;
 	}
 
 	[SpecialName]
@@ -3061,7 +3061,7 @@ internal unsafe partial class Module1
 			{
 				// Takes the top bit of GetVersion to pick the entry point, then stores it with an
 				// interlocked exchange.
-				isWin9x = (byte)(GetVersion() >> 31) != 0;
+				isWin9x = (GetVersion() >> 31) != 0;
 			}
 			catch
 			{
