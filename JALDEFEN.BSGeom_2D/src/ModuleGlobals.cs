@@ -7,7 +7,7 @@ using System.Security;
 using System.Threading;
 using ATL;
 
-internal unsafe partial class Module1
+internal unsafe partial class ModuleGlobals
 {
 	[FixedAddressValueType]
 	internal static Progress.State perProcessState;

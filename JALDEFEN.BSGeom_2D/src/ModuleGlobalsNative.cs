@@ -1,7 +1,7 @@
-// The native half of Module1 and the native classes that it and BSDT_2D work on, declared the
-// way Module1.cs declares what it calls: opaque value types (with the size the code writes,
-// where it shows one), unmanaged functions and plain static fields. No managed code reaches
-// this half: BSDT_2D builds no triangulation from managed code.
+// The native half of ModuleGlobals and the native classes that it and BSDT_2D work on, declared
+// the way ModuleGlobals.cs declares what it calls: opaque value types (with the size the code
+// writes, where it shows one), unmanaged functions and plain static fields. No managed code
+// reaches this half: BSDT_2D builds no triangulation from managed code.
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security;
@@ -174,7 +174,7 @@ internal class ThisModule { }
 [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct _s__ThrowInfo { }
 [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct __POSITION { }
 
-internal unsafe partial class Module1
+internal unsafe partial class ModuleGlobals
 {
 	internal static bool qo;
 	internal static bool qp;
