@@ -178,8 +178,7 @@ namespace JALDEFEN.BSGeom_2D
     //! Returns specification of currently used DT algorithms and easements
     public static string GetVersion()
     {
-      return "BSDTSimplexLib2D Managed - ver. Oct 22 2007\nAuthor: Jan Novak, jan.novak@mail.example\nCopyright 2007 Example Institute\n\nRELEASE," +
-             "";
+      return "BSDTSimplexLib2D Managed - ver. Oct 22 2007\nAuthor: Jan Novak, jan.novak@mail.example\nCopyright 2007 Example Institute\n\nRELEASE,";
     } //~ GetVersion
 
     // Implements the finalizer pattern
